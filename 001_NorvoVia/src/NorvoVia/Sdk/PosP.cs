@@ -519,6 +519,7 @@ namespace NorvoVia.Sdk
                 HttpWebRequest httpRequest = WebRequest.Create(url) as HttpWebRequest;
                 httpRequest.Method = "POST";
                 httpRequest.ContentType = "application/x-www-form-urlencoded";
+                httpRequest.ContentLength = 0;
                 HttpWebResponse httpResponse = httpRequest.GetResponse() as HttpWebResponse;
                 Stream responseStream = httpResponse.GetResponseStream();
                 StreamReader responseReader = new StreamReader(responseStream, Encoding.GetEncoding("UTF-8"));

@@ -84,6 +84,13 @@ namespace NorvoVia.Sdk
 
         public const int TRANS_ID_COUPON_WEHOME = 100108;
         
+        public const int SUCCESS = 0;
+        public const int FAIL = 1;
+        public const int FAIL_198 = 198;    // 分配了自己没有的权限
+        public const int FAIL_199 = 199;    // 修改自己的信息
+        public const int FAIL_996 = 996;    // 非POS用户
+        public const int FAIL_997 = 997;    // 尚未签约
+
         private const string sdf = "HHmmss";
         // 相应控制
         public bool bWaiting = false;
@@ -187,6 +194,7 @@ namespace NorvoVia.Sdk
             }
             else
             {
+                this.listener = listener ?? this.listener;
                 responseToListener(mIntTransId, 999, response);
             }
             return ok;
@@ -489,7 +497,19 @@ namespace NorvoVia.Sdk
         // 17.1 结算
         public void settle(NorvoViaListener listener)
         {
-
+            if (!initCall(listener, true, 0)) return;
+            mIntCommandId = TRANS_ID_SETTLE;
+            mIntTransId = mIntCommandId;
+            List<Tlv> tlvs = TlvUtil.createRequestBaseTlvList(mIntTransId);
+            tlvs.Add(new Tlv(99, 8, "", TlvUtil.getMac(tlvs, mStrMacKey)));
+            new PosPSocket(
+                listener,
+                this,
+                mStrPosP,
+                mIntPosPPort,
+                mIntTransId,
+                tlvs
+            ).execute();
         }
 
         // 28.1.2 通用被扫支付

@@ -4,7 +4,7 @@ using NorvoVia.Sdk.Util;
 
 namespace NorvoVia.Sdk.Model
 {
-    public class Tlv
+    public partial class Tlv
     {
         /// <summary>
         /// Each row holds the tag number, "A" or "B", the field name, the maximum length and a
