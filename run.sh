@@ -11,4 +11,11 @@ case "$1" in
   test)
     xvfb-run -a mono "${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" tests/bin/Debug/net48/Tests.dll
     ;;
+  start)
+    # the stand-in on ports 18001 (PosP) and 18002 (web), then the client with its settings
+    mono stubs/PlatformStandIn/bin/Debug/net48/PlatformStandIn.exe 18001 18002 api &
+    trap 'kill $!' EXIT
+    cp -n stubs/PlatformStandIn/FenraDex.User.config 003_FenraDex/bin/Debug/net48/User.config
+    if [ -z "$DISPLAY" ]; then xvfb-run -a mono 003_FenraDex/bin/Debug/net48/FenraDex.exe; else mono 003_FenraDex/bin/Debug/net48/FenraDex.exe; fi
+    ;;
 esac
