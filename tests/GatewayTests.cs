@@ -158,7 +158,7 @@ namespace Tests
             ok(l.next());
             c.sendVerifyCode(l, "13800000009");
             ok(l.next());
-            string code = StandIn.Out.ToString().Split('\n').Last(x => x.StartsWith("验证码 13800000009")).Split(' ').Last().Trim();
+            string code = StandIn.output().Split('\n').Last(x => x.StartsWith("验证码 13800000009")).Split(' ').Last().Trim();
             c.resetPasswordByMoblie(l, "13800000009", "000000", "222222");
             Assert.Equal("验证码错误！", l.next().response);
             c.resetPasswordByMoblie(l, "13800000009", code, "222222");

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Concurrent;
+using System.Diagnostics;
 using System.IO;
+using System.Text;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -27,6 +29,13 @@ namespace Tests
             mReplies.Add(new Reply { command = command, success = success, response = response });
         }
 
+        public Reply poll()
+        {
+            Reply r;
+            mReplies.TryTake(out r);
+            return r;
+        }
+
         public Reply next()
         {
             Reply r;
@@ -35,19 +44,31 @@ namespace Tests
         }
     }
 
-    // Runs stubs/PlatformStandIn in this process on two free loopback ports.
+    // Starts stubs/PlatformStandIn (copied beside the tests) on two free loopback ports.
     public static class StandIn
     {
         public static readonly int PosPPort = freePort(), WebPort = freePort();
-        public static readonly StringWriter Out = new StringWriter();
+        public static readonly StringBuilder Out = new StringBuilder();
         public static readonly string WebServer = "http://127.0.0.1:" + WebPort + "/api";
         public static readonly string SpoolDir = Environment.GetEnvironmentVariable("WINSPOOL_DIR");
 
         static StandIn()
         {
-            Console.SetOut(TextWriter.Synchronized(Out));
-            new Thread(() => PlatformStandIn.Program.Main(new string[] { PosPPort.ToString(), WebPort.ToString(), "api" })) { IsBackground = true }.Start();
-            for (int i = 0; i < 100 && !Out.ToString().Contains("PosP"); i++) Thread.Sleep(100);
+            Process p = new Process();
+            p.StartInfo = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PlatformStandIn.exe") + "\" " + PosPPort + " " + WebPort + " api")
+            {
+                UseShellExecute = false, RedirectStandardOutput = true, WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory
+            };
+            p.OutputDataReceived += (o, e) => { lock (Out) Out.AppendLine(e.Data); };
+            p.Start();
+            p.BeginOutputReadLine();
+            AppDomain.CurrentDomain.DomainUnload += (o, e) => p.Kill();
+            for (int i = 0; i < 100 && !output().Contains("PosP"); i++) Thread.Sleep(100);
+        }
+
+        public static string output()
+        {
+            lock (Out) return Out.ToString();
         }
 
         static int freePort()
