@@ -229,6 +229,11 @@ namespace SolveLia
             base.OnExit(e);
         }
 
+        protected override void OnExit(ExitEventArgs e)
+        {
+            ApplicationExit(this, e);
+        }
+
         private void App_Startup(object sender, StartupEventArgs e)
         {
             try {
@@ -672,6 +677,8 @@ namespace SolveLia
             items[6].Click += new EventHandler(TrayMenuExit);
             items[6].DefaultItem = true;
             notifyiconMnu = new ContextMenu(items);
+            if (floatingWindow != null)
+                notifyiconMnu.MenuItems.Add("显示悬浮窗", new EventHandler(TrayMenuShowFloatingWindow));
             trayIcon.ContextMenu = notifyiconMnu;
         }
 

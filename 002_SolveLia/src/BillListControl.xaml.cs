@@ -312,5 +312,11 @@ namespace SolveLia
                 btnSearch.Content = strReSearch;
             }
         }
+
+        // 在弹出窗口中显示时的关闭按钮
+        private void btnCancel_Click(object sender, RoutedEventArgs e)
+        {
+            Window.GetWindow(this).Close();
+        }
     }
 }

@@ -107,5 +107,11 @@ namespace SolveLia
                 App.ShowResultWindow(success, response, null, null);
             }
         }
+
+        // 在弹出窗口中显示时的关闭按钮
+        private void btnCancel_Click(object sender, RoutedEventArgs e)
+        {
+            Window.GetWindow(this).Close();
+        }
     }
 }

@@ -1,0 +1,44 @@
+// Stand-in for the Tesseract OCR engine, which no served package gives: the members that the WPF
+// client's FloatingWindow.StringOcr calls. With no engine behind it, it finds no text.
+using System.Drawing;
+
+namespace Tesseract
+{
+    public class Pix
+    {
+        public Bitmap Image;
+    }
+
+    public static class PixConverter
+    {
+        public static Pix ToPix(Bitmap image)
+        {
+            return new Pix { Image = image };
+        }
+    }
+
+    public class Page
+    {
+        public string GetText()
+        {
+            return "";
+        }
+    }
+
+    public class TesseractEngine
+    {
+        public TesseractEngine(string dataPath, string language)
+        {
+        }
+
+        public bool SetVariable(string name, string value)
+        {
+            return true;
+        }
+
+        public Page Process(Pix image)
+        {
+            return new Page();
+        }
+    }
+}
