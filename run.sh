@@ -12,10 +12,14 @@ case "$1" in
     xvfb-run -a mono "${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" tests/bin/Debug/net48/Tests.dll
     ;;
   start)
-    # the stand-in on ports 18001 (PosP) and 18002 (web), then the client with its settings
-    mono stubs/PlatformStandIn/bin/Debug/net48/PlatformStandIn.exe 18001 18002 api &
-    trap 'kill $!' EXIT
+    # the client (on an Xvfb display where there is none) with settings that point it at the
+    # stand-in, then the stand-in on ports 18001 (PosP) and 18002 (web) in the foreground
     cp -n stubs/PlatformStandIn/FenraDex.User.config 003_FenraDex/bin/Debug/net48/User.config
-    if [ -z "$DISPLAY" ]; then xvfb-run -a mono 003_FenraDex/bin/Debug/net48/FenraDex.exe; else mono 003_FenraDex/bin/Debug/net48/FenraDex.exe; fi
+    if [ -z "$DISPLAY" ]; then
+      Xvfb :99 -screen 0 1024x768x24 &
+      export DISPLAY=:99
+    fi
+    mono 003_FenraDex/bin/Debug/net48/FenraDex.exe &
+    exec mono stubs/PlatformStandIn/bin/Debug/net48/PlatformStandIn.exe 18001 18002 api
     ;;
 esac

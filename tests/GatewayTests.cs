@@ -63,6 +63,8 @@ namespace Tests
 
             JObject row = (JObject)bills(c)["dayTicketList"].First(x => x["orderNo"].ToString() == pay["shopBillNumber"].ToString());
             Assert.Equal("12.50", row["totalFee"].ToString());
+            c.payDianpingConfirm(l, pay["shopBillNumber"].ToString());
+            Assert.Equal(pay["referNumber"].ToString(), ok(l.next())["referNumber"].ToString());
             c.getTransAndCouponInfo(l, row["rowId"].ToString());
             JObject detail = ok(l.next());
             Assert.Equal(pay["referNumber"].ToString(), detail["refNum"].ToString());
@@ -102,6 +104,8 @@ namespace Tests
             Assert.Equal("1000", ok(l.next())["transAmount"].ToString());
             c.payReturn(l, TransType.PAY_ALL_RETURN, PosPCaller.TRANS_ID_PAY_ALL_RETURN, pay["shopBillNumber"].ToString(), "2500");
             Assert.Contains("13: 退款金额无效", l.next().response);
+            c.payReturn(l, TransType.PAY_ALL_RETURN, PosPCaller.TRANS_ID_PAY_ALL_RETURN, pay["shopBillNumber"].ToString(), "2000");
+            Assert.Equal("2000", ok(l.next())["transAmount"].ToString());
 
             c.payScan(l, TransType.PAY_ALL_SCAN, PosPCaller.TRANS_ID_PAY_ALL_SCAN, "134567890123456789", "700");
             JObject second = ok(l.next());
@@ -110,7 +114,7 @@ namespace Tests
             Assert.Contains(bills(c)["dayTicketList"], x => x["orderNo"].ToString() == second["shopBillNumber"].ToString() && x["transStateDesc"].ToString() == "已冲正");
 
             c.settle(l);
-            Assert.Equal("4;5400", ok(l.next())["settleData"].ToString());
+            Assert.Equal("5;7400", ok(l.next())["settleData"].ToString());
             c.getRealTimeTransSum(l, "3", PosPCaller.mStrPointId + ";" + PosPCaller.mStrPosId, DateTime.Today.ToString("yyyyMMddHHmmss"), DateTime.Now.AddMinutes(1).ToString("yyyyMMddHHmmss"));
             Assert.NotEmpty(ok(l.next())["dayTicketList"]);
         }
@@ -130,6 +134,10 @@ namespace Tests
             Assert.Equal("4500", ok(l.next())["finalAmount"].ToString());
             c.couponCodeSearch(l, withPassword["code"].ToString(), "5000");
             Assert.Contains("25: 无可用的券", l.next().response);
+            c.couponBankSearch(l, "6222000000000001", "800");
+            JToken left = ok(l.next())["couponArray"].Single();
+            c.couponCodeCheck(l, left["code"].ToString(), "800", false, "");
+            Assert.Equal("0", ok(l.next())["finalAmount"].ToString());
 
             c.couponMeituanSearch(l, "77000000001");
             Assert.Equal("2000", ok(l.next())["value"].ToString());

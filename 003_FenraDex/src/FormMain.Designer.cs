@@ -22,7 +22,6 @@ namespace FenraDex
             this.txtCode = new System.Windows.Forms.TextBox();
             this.btnPay = new System.Windows.Forms.Button();
             this.lblList = new System.Windows.Forms.Label();
-            this.btnRefresh = new System.Windows.Forms.Button();
             this.listBills = new System.Windows.Forms.ListView();
             this.SuspendLayout();
             // 
@@ -85,17 +84,6 @@ namespace FenraDex
             this.lblList.Text = "今日交易";
             this.lblList.Name = "lblList";
             // 
-            // btnRefresh
-            // 
-            this.btnRefresh.Font = new System.Drawing.Font("宋体", 12F);
-            this.btnRefresh.Location = new System.Drawing.Point(280, 192);
-            this.btnRefresh.Size = new System.Drawing.Size(120, 32);
-            this.btnRefresh.Text = "刷 新 (&R)";
-            this.btnRefresh.TabIndex = 4;
-            this.btnRefresh.UseVisualStyleBackColor = true;
-            this.btnRefresh.Name = "btnRefresh";
-            this.btnRefresh.Click += new System.EventHandler(this.btnRefresh_Click);
-            // 
             // listBills
             // 
             this.listBills.Font = new System.Drawing.Font("宋体", 12F);
@@ -126,7 +114,6 @@ namespace FenraDex
             this.Controls.Add(this.txtCode);
             this.Controls.Add(this.btnPay);
             this.Controls.Add(this.lblList);
-            this.Controls.Add(this.btnRefresh);
             this.Controls.Add(this.listBills);
             this.Name = "FormMain";
             this.VisibleChanged += new System.EventHandler(this.FormMain_VisibleChanged);
@@ -142,7 +129,6 @@ namespace FenraDex
         private System.Windows.Forms.TextBox txtCode;
         private System.Windows.Forms.Button btnPay;
         private System.Windows.Forms.Label lblList;
-        private System.Windows.Forms.Button btnRefresh;
         private System.Windows.Forms.ListView listBills;
     }
 }

@@ -45,11 +45,6 @@ namespace FenraDex
                 LoadBills();
         }
 
-        private void btnRefresh_Click(object sender, EventArgs e)
-        {
-            LoadBills();
-        }
-
         /// <summary>
         /// 查询本终端今日交易
         /// </summary>

@@ -234,7 +234,7 @@ namespace PlatformStandIn
 
         static JObject findRecord(string key, string v, List<Tlv> request)
         {
-            return mRecords.LastOrDefault(r => (string)r[key] == v && (string)r["termCode"] == value(request, 7) && (string)r["shopNumber"] == value(request, 8));
+            return mRecords.FirstOrDefault(r => (string)r[key] == v && (string)r["termCode"] == value(request, 7) && (string)r["shopNumber"] == value(request, 8));
         }
 
         // 原交易被撤销、退货或冲正，新记录指向原交易
