@@ -21,10 +21,10 @@ namespace FenraDex
             // 再次启动程序时，已运行的实例显示主窗口
             if (Program.ProgramStarted != null)
                 ThreadPool.RegisterWaitForSingleObject(Program.ProgramStarted, OnProgramStarted, null, -1, false);
-            listBills.Columns.Add("时间", 80);
+            listBills.Columns.Add("时间", 76);
             listBills.Columns.Add("交易", 130);
-            listBills.Columns.Add("金额", 80, HorizontalAlignment.Right);
-            listBills.Columns.Add("状态", 70);
+            listBills.Columns.Add("金额", 70, HorizontalAlignment.Right);
+            listBills.Columns.Add("状态", 88);
             lblUser.Text = (Program.ReadConfig(Const.LoginType, "0") == "0" ? "★ 当前用户：" + PosPCaller.mUser.getLogin() : "★ 终端编号：" + PosPCaller.mUser.getPosId())
                 + " ★ " + PosPCaller.mUser.getShopName();
         }

@@ -90,7 +90,7 @@ namespace PlatformStandIn
         #region PosP
         static void servePosP(TcpClient client)
         {
-            using (client)
+            try
             {
                 NetworkStream stream = client.GetStream();
                 byte[] head = readFully(stream, 2);
@@ -107,6 +107,14 @@ namespace PlatformStandIn
                 }
                 byte[] reply = ByteUtil.getHexByte(TlvUtil.packRequest(answer(request)));
                 stream.Write(reply, 0, reply.Length);
+            }
+            catch (Exception e)
+            {
+                Console.Error.WriteLine(e.Message);
+            }
+            finally
+            {
+                client.Close();
             }
         }
 

@@ -16,8 +16,8 @@ namespace FenraDex.Controls
 
         public void ShowModel(Control content, bool modal)
         {
-            ClientSize = content.Size;
             Controls.Add(content);
+            ClientSize = content.Size;
             if (Program.MainWindow != null)
             {
                 StartPosition = FormStartPosition.Manual;
