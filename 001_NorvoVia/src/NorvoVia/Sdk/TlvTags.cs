@@ -11,11 +11,4 @@ namespace NorvoVia.Sdk
         TERMINAL_NUM = 7,
         SHOP_NUMBER = 8
     }
-
-    // 交易结果码
-    public enum ErrCode
-    {
-        NORVOVIA_SUCC = 0,
-        NORVOVIA_QUERY_WAITPAY = 1
-    }
 }

@@ -64,6 +64,14 @@ namespace NorvoVia.Sdk.Model
             new String[] { "99", "B", "macData", "8", "MAC" },
             new String[] { "999", "A", "end", "16", "END" }
         };
+        // 客户端按名称读取的tag
+        public enum tlv_tag
+        {
+            TLV_TAG_USERID = 25,
+            TLV_TAG_TRANSID = 35,
+            TLV_TAG_AMT = 39
+        }
+
         private int tag;
         private String value;
         private int byteLength { get; set; }
