@@ -158,8 +158,8 @@ namespace PlatformStandIn
                     downloadKek(request, reply, terminal);
                 else if (transId == PosPCaller.TRANS_ID_SIGN_IN)
                     error = keys == null ? "请先下载密钥" : signIn(reply, term, keys);
-                else if (keys == null || TlvUtil.getTlv(request, 99) == null
-                    || ByteUtil.getHexStr(TlvUtil.getTlv(request, 99).getValueByte()) != MacUtil.Mac_919(ByteUtil.getHexStr(keys[2]), null, MacUtil.ASC_2_HEX(macData(request))))
+                else if (keys == null || keys[2] == null || TlvUtil.getTlv(request, 99) == null
+                    || ByteUtil.getHexStr(TlvUtil.getTlv(request, 99).getValueByte()) != ByteUtil.getHexStr(TlvUtil.getMac(request, ByteUtil.getHexStr(keys[2]))))
                     error = "MAC校验错";
                 else
                     error = transaction(transId, request, reply, term, keys);
@@ -172,18 +172,9 @@ namespace PlatformStandIn
                 }
                 add(reply, 25, reply.Any(t => t.getTag() == 25) ? null : "00");
                 if (TlvUtil.getTlv(request, 99) != null)
-                    reply.Add(new Tlv(99, 8, "", ByteUtil.getHexByte(MacUtil.Mac_919(ByteUtil.getHexStr(keys[2]), null, MacUtil.ASC_2_HEX(macData(reply))))));
+                    reply.Add(new Tlv(99, 8, "", TlvUtil.getMac(reply, ByteUtil.getHexStr(keys[2]))));
                 return reply;
             }
-        }
-
-        // TlvUtil.getMac 的输入串（该方法只用客户端当前的MAC KEY）
-        static string macData(List<Tlv> tlvs)
-        {
-            string data = "";
-            foreach (int tag in new int[] { 1, 2, 3, 4, 5, 7, 8, 9, 10, 13, 14, 25, 29 })
-                data += value(tlvs, tag) ?? "";
-            return data;
         }
 
         static void downloadKek(List<Tlv> request, List<Tlv> reply, string terminal)
