@@ -27,9 +27,6 @@ namespace Tests
         {
             SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             File.Delete(AppDomain.CurrentDomain.BaseDirectory + "User.config");
-            foreach (var s in new Dictionary<string, string> { { "WebServerIp", "127.0.0.1" }, { "WebServerPort", StandIn.WebPort.ToString() },
-                { "WebServerUrl", "api" }, { "PosPHost", "127.0.0.1" }, { "PosPPort", StandIn.PosPPort.ToString() }, { "PrinterName", "ReceiptPrinter" }, { "AutoUpdate", "0" } })
-                Program.WriteConfig(s.Key, s.Value);
             Program.mNorvoViaCaller = StandIn.caller();
             Program.mPrinter = new SolveLia.PrinterSystem("ReceiptPrinter");
             mCloser.Tick += (o, e) =>
