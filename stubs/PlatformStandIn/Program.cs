@@ -237,7 +237,7 @@ namespace PlatformStandIn
         }
 
         // 原交易被撤销、退货或冲正，新记录指向原交易
-        static string reverseOf(JObject orig, JObject r, string state, List<Tlv> reply)
+        static void reverseOf(JObject orig, JObject r, string state, List<Tlv> reply)
         {
             orig["state"] = state;
             r["orig"] = orig["rowId"];
@@ -245,7 +245,6 @@ namespace PlatformStandIn
             r["channelName"] = orig["channelName"];
             add(reply, 9, (string)r["refNum"]);
             add(reply, 29, r["amount"].ToString());
-            return null;
         }
 
         static byte[] couponList(IEnumerable<JToken> coupons)
@@ -345,7 +344,8 @@ namespace PlatformStandIn
                     add(reply, 14, value(request, 14));
                     foreach (int tag in new int[] { 20, 22, 24 }) add(reply, tag, value(request, tag));
                     add(reply, 33, orig["coupon"].ToString());
-                    return reverseOf(orig, r, "撤销", reply);
+                    reverseOf(orig, r, "撤销", reply);
+                    return null;
                 case PosPCaller.TRANS_ID_RETURN_DEAL:
                     orig = findRecord("refNum", value(request, 22), request);
                     if (orig == null) return "25原交易不存在";
@@ -353,7 +353,8 @@ namespace PlatformStandIn
                     orig["refund"] = (long)orig["refund"] + amount;
                     r = record(request, transId, amount, "交易成功");
                     foreach (int tag in new int[] { 22, 23 }) add(reply, tag, value(request, tag));
-                    return reverseOf(orig, r, "已退货", reply);
+                    reverseOf(orig, r, "已退货", reply);
+                    return null;
                 case PosPCaller.TRANS_ID_REVERSE_DEAL:
                     orig = findRecord("traceNo", value(request, 20), request);
                     if (orig == null) return "25原交易不存在";
@@ -472,11 +473,16 @@ namespace PlatformStandIn
             if (format.Length == 10) end = end.AddDays(1);
             return mRecords.Where(r =>
             {
-                DateTime d = DateTime.ParseExact((string)r["transDate"], "yyyyMMddHHmmss", null);
+                DateTime d = time(r);
                 bool mine = (string)p["searchType"] == "3" ? id.Length > 1 && (string)r["shopNumber"] == id[0] && (string)r["termCode"] == id[1]
                     : mAccounts["users"].Any(u => (string)u["wangdianId"] == id[0] && (string)u["shopNumber"] == (string)r["shopNumber"]);
                 return mine && d >= start && d < end;
             });
+        }
+
+        static DateTime time(JObject r)
+        {
+            return DateTime.ParseExact((string)r["transDate"], "yyyyMMddHHmmss", null);
         }
 
         static string transName(JObject r)
@@ -541,7 +547,7 @@ namespace PlatformStandIn
                     rsp["dayTicketList"] = new JArray(rows.Skip((page - 1) * size).Take(size).Select(r => new JObject
                     {
                         ["rowId"] = r["rowId"], ["transCode"] = r["transCode"], ["transStateDesc"] = r["state"], ["totalFee"] = yuan((long)r["amount"]),
-                        ["refNum"] = r["refNum"], ["orderNo"] = r["orderNo"], ["transdate"] = DateTime.ParseExact((string)r["transDate"], "yyyyMMddHHmmss", null).ToString("yyyy-MM-dd HH:mm:ss"),
+                        ["refNum"] = r["refNum"], ["orderNo"] = r["orderNo"], ["transdate"] = time(r).ToString("yyyy-MM-dd HH:mm:ss"),
                         ["channelName"] = r["channelName"], ["transName"] = transName(r)
                     }));
                     return rsp;
@@ -569,7 +575,7 @@ namespace PlatformStandIn
                     rsp["payAmt"] = yuan((long)row["amount"] - (long)row["coupon"]);
                     rsp["refundFee"] = yuan((long)row["refund"]);
                     rsp["couponAmt"] = yuan((long)row["coupon"]);
-                    rsp["transDate"] = DateTime.ParseExact((string)row["transDate"], "yyyyMMddHHmmss", null).ToString("yyyy-MM-dd HH:mm:ss");
+                    rsp["transDate"] = time(row).ToString("yyyy-MM-dd HH:mm:ss");
                     rsp["origTermCode"] = o["termCode"] ?? "";
                     rsp["origBatchNo"] = o["batchNo"] ?? "";
                     rsp["origTransName"] = o["transName"] ?? "";
