@@ -133,6 +133,7 @@ namespace Tests
             ListView list = find<ListView>(Program.MainWindow, "listBills");
             pumpUntil(() => list.Items.Count > 0);
             Assert.Equal("12.50", list.Items[0].SubItems[2].Text);
+            Assert.True(list.Columns.Cast<ColumnHeader>().Sum(c => c.Width) <= list.ClientSize.Width - SystemInformation.VerticalScrollBarWidth);
 
             find<TextBox>(Program.MainWindow, "txtMoney").Text = "0.01";
             find<TextBox>(Program.MainWindow, "txtCode").Text = "00000000";
@@ -161,6 +162,7 @@ namespace Tests
             popup.ShowModel(bill, false);
             Button btnReturn = find<Button>(bill, "btnReturn");
             pumpUntil(() => btnReturn.Enabled);
+            Assert.Equal(bill.Size, popup.ClientSize);
             find<TextBox>(bill, "txtPass").Text = "000000";
             btnReturn.PerformClick();
             pumpUntil(() => mDialogs.Count > 0);

@@ -109,14 +109,18 @@ namespace Tests
 
             c.payScan(l, TransType.PAY_ALL_SCAN, PosPCaller.TRANS_ID_PAY_ALL_SCAN, "134567890123456789", "700");
             JObject second = ok(l.next());
-            c.reverseDeal(l, "", "700", second["traceNumber"].ToString(), "100091");
-            Assert.Equal(second["traceNumber"].ToString(), ok(l.next())["oldTraceNumber"].ToString());
+            Listener other = new Listener();
+            c.reverseDeal(other, "", "700", second["traceNumber"].ToString(), "100091");
+            Assert.Equal(second["traceNumber"].ToString(), ok(other.next())["oldTraceNumber"].ToString());
+            Assert.Null(l.poll());
             Assert.Contains(bills(c)["dayTicketList"], x => x["orderNo"].ToString() == second["shopBillNumber"].ToString() && x["transStateDesc"].ToString() == "已冲正");
 
             c.settle(l);
-            Assert.Equal("5;7400", ok(l.next())["settleData"].ToString());
+            Assert.Equal("5;0", ok(l.next())["settleData"].ToString());
             c.getRealTimeTransSum(l, "3", PosPCaller.mStrPointId + ";" + PosPCaller.mStrPosId, DateTime.Today.ToString("yyyyMMddHHmmss"), DateTime.Now.AddMinutes(1).ToString("yyyyMMddHHmmss"));
-            Assert.NotEmpty(ok(l.next())["dayTicketList"]);
+            JToken sums = ok(l.next())["dayTicketList"];
+            Assert.Contains(sums, x => x["transName"].ToString() == "退货");
+            Assert.Contains(sums, x => x["transName"].ToString() == "冲正");
         }
 
         [Fact]
@@ -197,7 +201,7 @@ namespace Tests
             Assert.Equal(PosPCaller.FAIL_996, l.next().success);
 
             StandIn.signedIn(l);
-            c.payScan(l, TransType.PAY_ALL_SCAN, PosPCaller.TRANS_ID_PAY_ALL_SCAN, "134567890123456789", "0");
+            c.payScan(l, TransType.PAY_ALL_SCAN, PosPCaller.TRANS_ID_PAY_ALL_SCAN, "134567890123456789", "");
             Reply r = l.next();
             Assert.Equal(PosPCaller.FAIL, r.success);
             Assert.Equal("13: 交易金额无效", r.response);

@@ -21,10 +21,12 @@ namespace FenraDex
             // 再次启动程序时，已运行的实例显示主窗口
             if (Program.ProgramStarted != null)
                 ThreadPool.RegisterWaitForSingleObject(Program.ProgramStarted, OnProgramStarted, null, -1, false);
-            listBills.Columns.Add("时间", 76);
-            listBills.Columns.Add("交易", 130);
-            listBills.Columns.Add("金额", 70, HorizontalAlignment.Right);
-            listBills.Columns.Add("状态", 88);
+            // 列宽按列表宽度分配（留出竖滚动条），不出现横滚动条
+            int width = listBills.ClientSize.Width - SystemInformation.VerticalScrollBarWidth;
+            listBills.Columns.Add("时间", width * 23 / 100);
+            listBills.Columns.Add("交易", width * 33 / 100);
+            listBills.Columns.Add("金额", width * 18 / 100, HorizontalAlignment.Right);
+            listBills.Columns.Add("状态", width * 26 / 100);
             lblUser.Text = (Program.ReadConfig(Const.LoginType, "0") == "0" ? "★ 当前用户：" + PosPCaller.mUser.getLogin() : "★ 终端编号：" + PosPCaller.mUser.getPosId())
                 + " ★ " + PosPCaller.mUser.getShopName();
         }

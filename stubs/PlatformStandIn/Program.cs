@@ -210,7 +210,7 @@ namespace PlatformStandIn
             r["rowId"] = next("D8");
             r["transId"] = transId;
             r["transCode"] = cancel != null ? cancel[1] : transId.ToString();
-            r["transName"] = type != null ? type.mStrName : transId.ToString();
+            r["transName"] = type != null ? type.mStrName : transId == PosPCaller.TRANS_ID_RETURN_DEAL ? "退货" : transId == PosPCaller.TRANS_ID_REVERSE_DEAL ? "冲正" : transId.ToString();
             r["channelName"] = "";
             r["orderNo"] = now + next("D6");
             r["refNum"] = next("D12");
@@ -279,7 +279,8 @@ namespace PlatformStandIn
 
         static string transaction(int transId, List<Tlv> request, List<Tlv> reply, JToken term, byte[][] keys)
         {
-            long amount = value(request, 29) == null ? 0 : long.Parse(value(request, 29));
+            long amount;
+            long.TryParse(value(request, 29), out amount);
             JObject r, orig;
             JToken coupon;
             switch (transId)
@@ -366,7 +367,7 @@ namespace PlatformStandIn
                 case PosPCaller.TRANS_ID_SETTLE:
                     List<JObject> done = mRecords.Where(x => (string)x["termCode"] == value(request, 7) && (string)x["shopNumber"] == value(request, 8) && x["settled"] == null).ToList();
                     done.ForEach(x => x["settled"] = true);
-                    add(reply, 34, done.Count + ";" + done.Sum(x => (long)x["amount"]));
+                    add(reply, 34, done.Count + ";" + done.Sum(x => (string)x["orig"] == "" ? (long)x["amount"] : -(long)x["amount"]));
                     return null;
             }
             TransType type = TransType.getListTransType().FirstOrDefault(t => t.mIntTransCode == transId || t.mIntTransCodeSearch == transId);

@@ -18,6 +18,7 @@ namespace FenraDex.Controls
         {
             Controls.Add(content);
             ClientSize = content.Size;
+            content.SizeChanged += (o, e) => ClientSize = content.Size;
             if (Program.MainWindow != null)
             {
                 StartPosition = FormStartPosition.Manual;

@@ -473,6 +473,7 @@ namespace NorvoVia.Sdk
         public void reverseDeal(NorvoViaListener listener, string coupon,
             string amount, string trace, string transtype)
         {
+            if (!initCall(listener, true, 0)) return;
             mIntCommandId = TRANS_ID_REVERSE_DEAL;
             mIntTransId = mIntCommandId;
             // 解析数据
