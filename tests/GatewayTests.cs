@@ -175,6 +175,7 @@ namespace Tests
             Assert.Equal("验证码错误！", l.next().response);
             c.resetPasswordByMoblie(l, "13800000009", code, "222222");
             ok(l.next());
+            c.getRealTimeTransAndCouponList(l, "3", PosPCaller.mStrPointId + ";" + PosPCaller.mStrPosId, Today, Today, 1, 50);
             c.loginUser(l, "13800000009", "222222");
             Assert.Equal(RemoteCaller.TRANS_ID_LOGIN_USER, l.next().command);
 
@@ -189,6 +190,7 @@ namespace Tests
         {
             RemoteCaller c = StandIn.caller();
             c.logout();
+            c.payScan(null, TransType.PAY_ALL_SCAN, PosPCaller.TRANS_ID_PAY_ALL_SCAN, "134567890123456789", "100");
             c.payScan(l, TransType.PAY_ALL_SCAN, PosPCaller.TRANS_ID_PAY_ALL_SCAN, "134567890123456789", "100");
             Assert.Equal("请先登录！", l.next().response);
             c.loginPos(l, "13800000001", "wrong");
@@ -215,15 +217,33 @@ namespace Tests
         }
 
         [Fact]
-        public void AReplyWithAWrongMacIsRefused()
+        public void RequestsAndRepliesAreCheckedOnTheWire()
         {
+            // The web request keeps its JSON whole and its password out of the address.
+            HttpListener web = new HttpListener();
+            web.Prefixes.Add("http://127.0.0.1:" + StandIn.freePort() + "/");
+            web.Start();
+            new RemoteCaller(web.Prefixes.First() + "api", "", "", "127.0.0.1", 1, "10001").loginUser(l, "13800000001", "se\"c,ret");
+            HttpListenerContext web1 = web.GetContext();
+            Assert.DoesNotContain("ret", web1.Request.Url.ToString());
+            string form = new System.IO.StreamReader(web1.Request.InputStream).ReadToEnd();
+            Assert.Equal("se\"c,ret", JObject.Parse(Uri.UnescapeDataString(form.Substring(form.IndexOf('=') + 1)))["passWord"].ToString());
+            web1.Response.Close();
+            web.Stop();
+            l.next();
+
             StandIn.signedIn(l);
             TcpListener gateway = new TcpListener(IPAddress.Loopback, 0);
             gateway.Start();
             RemoteCaller c = new RemoteCaller(StandIn.WebServer, "", "", "127.0.0.1", ((IPEndPoint)gateway.LocalEndpoint).Port, "10001");
+            // A reply to a payment given up on, coming after the search began, is not the search's.
+            c.payScan(l, TransType.PAY_ALL_SCAN, PosPCaller.TRANS_ID_PAY_ALL_SCAN, "134567890123456789", "100");
+            TcpClient late = gateway.AcceptTcpClient();
             c.paySearch(l, TransType.PAY_ALL_SEARCH, PosPCaller.TRANS_ID_PAY_ALL_SEARCH, "000000000000", "0");
             using (TcpClient client = gateway.AcceptTcpClient())
             {
+                late.Close();
+                System.Threading.Thread.Sleep(500);
                 byte[] request = new byte[4096];
                 int n = client.GetStream().Read(request, 0, request.Length);
                 List<Tlv> reply = new List<Tlv>();

@@ -124,6 +124,25 @@ namespace Tests
             byte[] signed = frame(reply(request, r => { }));
             PosPCaller.mStrMacKey = "FEDCBA98765432100123456789ABCDEF";
             Assert.Equal("Mac校验错误！", Assert.ThrowsAny<Exception>(() => TlvUtil.buildResponseTlvList(100091, request, signed)).Message);
+
+            // A truncated reply to a request without MAC (key download) is an error, not a shorter list.
+            List<Tlv> kek = TlvUtil.createRequestBaseTlvList(200004);
+            byte[] cut = frame(kek.Select(t => t.getTag() == 1 ? new Tlv(1, 6, "210004", null) : t).ToList()).Take(40).ToArray();
+            Assert.StartsWith("PosP响应数据异常", Assert.ThrowsAny<Exception>(() => TlvUtil.buildResponseTlvList(200004, kek, cut)).Message);
+        }
+
+        [Fact]
+        public void CatalogueCodesAreConsistent()
+        {
+            // One id stands for one operation, and every code is of the 1000xx/2000xx series.
+            List<TransType> types = TransType.getListTransType();
+            Assert.All(types.GroupBy(t => t.mIntId), g => Assert.Single(g.Select(t => t.mIntTransCode).Distinct()));
+            Assert.All(types, t => Assert.True(t.mIntTransCode == 0 || t.mIntTransCode >= 100000, t.mStrName));
+            Assert.All(PosPCaller.TRANS_ARRAY_FOR_CANCEL, t => Assert.True(int.Parse(t[0]) >= 100000, t[2]));
+
+            // The stated count may exceed the coupons sent.
+            byte[] one = Encoding.ASCII.GetBytes("1210000").Concat(new byte[48]).ToArray();
+            Assert.Contains("\"couponCount\": \"12\"", new AvailableCoupons(one).toJsonString());
         }
 
         // Each job is appended by the winspool stand-in to ReceiptPrinter.prn.
@@ -174,6 +193,14 @@ namespace Tests
             var d = new Collection<SettleData> { new SettleData { transName = "微信主扫", count = "2", total = "30.00" } };
             byte[] settle = printed(() => printer.printSettleRunnable(s, d, false, "交班轧账"));
             Assert.True(has(settle, "交班轧账单") && has(settle, "微信主扫") && has(settle, "30.00"));
+
+            // Jobs asked for while one prints each keep their own slip.
+            Transaction t2 = new Transaction(t.getTransType());
+            t2.setPayBill("20261213000002");
+            t2.setTransDate("20261213");
+            t2.setTransTime("101011");
+            byte[] queued = printed(() => { printer.printRunnable(t, false); printer.printRunnable(t2, false); printer.printSettleRunnable(s, d, false, "交班轧账"); });
+            Assert.True(has(queued, "20261213000001") && has(queued, "20261213000002") && has(queued, "交班轧账单"));
         }
     }
 }

@@ -71,7 +71,7 @@ namespace Tests
             lock (Out) return Out.ToString();
         }
 
-        static int freePort()
+        public static int freePort()
         {
             TcpListener l = new TcpListener(IPAddress.Loopback, 0);
             l.Start();

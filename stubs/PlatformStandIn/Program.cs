@@ -335,7 +335,6 @@ namespace PlatformStandIn
                     add(reply, 14, value(request, 14));
                     add(reply, 29, transId == PosPCaller.TRANS_ID_COUPON_MEITUAN_CHECK ? null : value(request, 29) ?? "1");
                     add(reply, 95, (string)coupon["name"]);
-                    if (transId == PosPCaller.TRANS_ID_COUPON_DIANPING_CHECK) reply[0] = new Tlv(1, 6, "20072", null);
                     return null;
                 case PosPCaller.TRANS_ID_CANCEL_DEAL:
                     orig = findRecord("refNum", value(request, 22), request);
@@ -430,7 +429,11 @@ namespace PlatformStandIn
                     else if (c.Request.Url.AbsolutePath != mWebPath)
                         rsp = fail("404", "无此接口");
                     else
-                        rsp = command(c.Request.QueryString["marked"], JObject.Parse(c.Request.QueryString["jsonStr"]));
+                    {
+                        // jsonStr 在表单正文中
+                        string form = new StreamReader(c.Request.InputStream, Encoding.UTF8).ReadToEnd();
+                        rsp = command(c.Request.QueryString["marked"], JObject.Parse(Uri.UnescapeDataString(form.Substring(form.IndexOf("jsonStr=") + 8))));
+                    }
                 }
             }
             catch (Exception e)

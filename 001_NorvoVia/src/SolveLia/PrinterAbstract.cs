@@ -260,13 +260,14 @@ namespace SolveLia
 
         protected void CompletedWork(object sender, RunWorkerCompletedEventArgs e)
         {
-           
+            if (e.Error != null)
+                MessageBox.Show("打印失败：" + e.Error.Message, "提示", MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
 
         /// <summary>
         /// Queues a transaction slip. It blocks the calling thread, which may be the UI thread, in
-        /// one-second sleeps until any earlier job ends. The fields are set before that wait, so a
-        /// job still running reads the new values.
+        /// one-second sleeps until any earlier job ends. The fields are set after that wait, so a
+        /// job still running keeps its own values.
         /// </summary>
         public void printRunnable(Transaction t, bool bReprint)
         {
@@ -276,17 +277,18 @@ namespace SolveLia
                 return;
             }
 
+            // BackgroundWorker.RunWorkerAsync throws if the worker is still busy, so the loop
+            // waits for it first; the UI thread's messages let the earlier job complete.
+            while (mWorker.IsBusy)
+            {
+                System.Threading.Thread.Sleep(1000);
+                Application.DoEvents();
+            }
+
             mTrans = t;
             mUser = PosPCaller.mUser;
             mBoolReprint = bReprint;
             mBoolPrintBill = true;
-
-            // BackgroundWorker.RunWorkerAsync throws if the worker is still busy, so the loop
-            // waits for it first.
-            while (mWorker.IsBusy)
-            {
-                System.Threading.Thread.Sleep(1000);
-            }
             mWorker.RunWorkerAsync();
         }
 
@@ -302,18 +304,18 @@ namespace SolveLia
                 return;
             }
 
+            while (mWorker.IsBusy)
+            {
+                System.Threading.Thread.Sleep(1000);
+                Application.DoEvents();
+            }
+
             strSettleTitle = title;
             mSettle = t;
             mSettleData = d;
             mUser = PosPCaller.mUser;
             mBoolReprint = bReprint;
             mBoolPrintBill = false;
-
-            while (mWorker.IsBusy)
-            {
-                System.Threading.Thread.Sleep(1000);
-            }
-
             mWorker.RunWorkerAsync();
         }
 
@@ -515,6 +517,7 @@ namespace SolveLia
                         Bitmap bmpCode = ImageUtil.CreateBarCodeBitmapWithoutContent(BarcodeFormat.CODE_128,
                                 paybill, 380, 94);
                         printBitmap(bmpCode, ALIGN_CENTER);
+                        bmpCode.Dispose();
                     }
                 }
 
@@ -536,6 +539,7 @@ namespace SolveLia
                         Bitmap bmpCode = ImageUtil.CreateBarCodeBitmap(BarcodeFormat.QR_CODE,
                                 mTrans.getAdQrCode(), 240, 240);
                         printBitmap(bmpCode, ALIGN_CENTER);
+                        bmpCode.Dispose();
                     }
                 }
             }

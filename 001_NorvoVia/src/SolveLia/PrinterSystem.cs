@@ -90,6 +90,7 @@ namespace SolveLia
             // to 30 at the end.
             mPrinter.SetLineSpace(0);
 
+            Bitmap source = bmp;
             int width = bmp.Width;
             int height = bmp.Height;
             if (width > Const_MaxImageLength) {
@@ -146,6 +147,8 @@ namespace SolveLia
 
             mPrinter.SetLeft(0);
             mPrinter.SetLineSpace(30);
+            if (bmp != source)
+                bmp.Dispose();
         }
     }
 }

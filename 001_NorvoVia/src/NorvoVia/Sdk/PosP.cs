@@ -5,6 +5,7 @@ using System.IO;
 using System.Text;
 using System.ComponentModel;
 using System.Collections.Generic;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 using NorvoVia.Sdk.Model;
@@ -158,7 +159,7 @@ namespace NorvoVia.Sdk
                 {
                     req += ",";
                 }
-                req += string.Format("\"{0}\":\"{1}\"", p[i][0], p[i][1]);
+                req += string.Format("\"{0}\":{1}", p[i][0], JsonConvert.ToString(p[i][1]));
             }
             req += "}";
             return req;
@@ -240,7 +241,7 @@ namespace NorvoVia.Sdk
         {
             if (initCall(listener, false, 0))
             {
-                if(PosPCaller.mIntCommandId <= 0)
+                if(PosPCaller.mIntCommandId != TRANS_ID_LOGIN_POS)
                 {
                     PosPCaller.mIntCommandId = TRANS_ID_LOGIN_USER;
                 }
@@ -441,7 +442,7 @@ namespace NorvoVia.Sdk
                 PosPCaller.mUser.setShopUuid(json.GetValue("shopId").ToString());
                 PosPCaller.mUser.setWangdianUuid(json.GetValue("wangdianId").ToString());
                 PosPCaller.mUser.setShopName(json.GetValue("shopName").ToString());
-                PosPCaller.mUser.setShopLogoUrl("photo_url");
+                PosPCaller.mUser.setShopLogoUrl((string)json.GetValue("photo_url"));
                 PosPCaller.mUser.setStatus(1);
                 PosPCaller.mUser.setLoginTime(DateTime.Now);
                 if (PosPCaller.mIntCommandId == TRANS_ID_LOGIN_POS)
@@ -514,12 +515,15 @@ namespace NorvoVia.Sdk
             try
             {
                 string[] ss = (e.Argument as string[]);
-                string url = mStrServer + "?marked=" + ss[0] + "&jsonStr=" + Uri.EscapeDataString(ss[1])
+                string url = mStrServer + "?marked=" + ss[0]
                     + "&code=" + mStrCode + "&version=" + mStrVersion;
+                byte[] body = Encoding.UTF8.GetBytes("jsonStr=" + Uri.EscapeDataString(ss[1]));
                 HttpWebRequest httpRequest = WebRequest.Create(url) as HttpWebRequest;
                 httpRequest.Method = "POST";
                 httpRequest.ContentType = "application/x-www-form-urlencoded";
-                httpRequest.ContentLength = 0;
+                httpRequest.ContentLength = body.Length;
+                using (Stream requestStream = httpRequest.GetRequestStream())
+                    requestStream.Write(body, 0, body.Length);
                 HttpWebResponse httpResponse = httpRequest.GetResponse() as HttpWebResponse;
                 Stream responseStream = httpResponse.GetResponseStream();
                 StreamReader responseReader = new StreamReader(responseStream, Encoding.GetEncoding("UTF-8"));
@@ -531,7 +535,7 @@ namespace NorvoVia.Sdk
             }
             catch (WebException ex)
             {
-                response = "网络繁忙，请稍后再试！\n 错误：" + (ex.Response as HttpWebResponse).ToString();
+                response = "网络繁忙，请稍后再试！\n 错误：" + ex.Message;
             }
         }
 

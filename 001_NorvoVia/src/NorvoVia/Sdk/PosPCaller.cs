@@ -47,7 +47,7 @@ namespace NorvoVia.Sdk
         public const int TRANS_ID_COUPON_MEITUAN_SEARCH = 100051;     // 美团预处理 14 返回：32
         public const int TRANS_ID_COUPON_MEITUAN_CHECK = 100052;     // 美团验证 14 返回：14 37
         public const int TRANS_ID_COUPON_DIANPING_SEARCH = 100071;     // 点评验券 14 29 返回：14 37 29
-        public const int TRANS_ID_COUPON_DIANPING_CHECK = 10072;    // 点评验券 14 29 返回：14 37 29
+        public const int TRANS_ID_COUPON_DIANPING_CHECK = 100072;    // 点评验券 14 29 返回：14 37 29
         public const int TRANS_ID_PAY_DIANPING_BILL = 100073;     // 闪惠被扫支付 29 33 返回：33
         public const int TRANS_ID_PAY_DIANPING_SCAN = 100074;     // 闪惠主扫支付 29 35 返回：35
         public const int TRANS_ID_PAY_DIANPING_SEARCH = 100075;     // 闪惠查询 25
@@ -650,7 +650,8 @@ namespace NorvoVia.Sdk
             bWaiting = false;
             mIntCommandId = -1;
             mIntTransId = -1;
-            listener.onNorvoViaResponse(command, success, response);
+            if (listener != null)
+                listener.onNorvoViaResponse(command, success, response);
         }
 
         // 本机进行预处理。获取当前应用的可操作权限并显示
@@ -799,6 +800,7 @@ namespace NorvoVia.Sdk
                         break;
                 }
             }
+            else return;    // 早先请求的迟到响应
             responseToListener(mIntCommandId, success, response);
         }
 

@@ -126,7 +126,7 @@ namespace NorvoVia.Sdk
             }
             catch (Exception e)
             {
-                e.ToString();
+                throw new Exception("PosP响应数据异常：" + e.Message);
             }
 
             foreach (Tlv t in mResponseTlvs)
@@ -162,7 +162,7 @@ namespace NorvoVia.Sdk
             {
                 if (!tlv.getValue().Equals("00") && !tlv.getValue().Equals("Z1"))
                 {
-                    throw new Exception(tlv.getValue() + ": " + getTlv(mResponseTlvs, 26).getValue());
+                    throw new Exception(tlv.getValue() + ": " + getTlv(mResponseTlvs, 26)?.getValue());
                 }
             }
             if (!bValidMac && requestTlvs != null && getTlv(requestTlvs, 99) != null)
@@ -228,7 +228,7 @@ namespace NorvoVia.Sdk
                                 string[] t = Tlv.TAG_ARRAY[k];
                                 if (Convert.ToInt32(t[0]) == tlv.getTag())
                                 {
-                                    json.Add(t[2], tlv.getValue());
+                                    json[t[2]] = tlv.getValue();
                                     break;
                                 }
                             }

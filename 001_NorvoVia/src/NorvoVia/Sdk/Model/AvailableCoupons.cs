@@ -158,9 +158,8 @@ namespace NorvoVia.Sdk.Model
             // Counts and prices are written as strings, the form the JSON constructor reads back.
             couponParam.Add("couponCount", Convert.ToString(this.mIntCount));
             JArray couponArray = new JArray();
-            // This loops over mIntCount, not the list size, so the list must hold at least that
-            // many coupons.
-            for (int i = 0; i < this.mIntCount; i++)
+            // This loops over the parsed list, which may hold fewer coupons than mIntCount states.
+            for (int i = 0; i < this.mListCoupons.Count; i++)
             {
                 Coupon coupon = this.mListCoupons[i];
                 JObject jCoupon = new JObject();

@@ -235,7 +235,7 @@ namespace NorvoVia.Sdk.Model
                 mIntMaxInputLength = 120
             });
 
-            arrayList.Add(new TransType(PAY_JINGDONG_SCAN, "京东钱包退货", "icon_jd.png", false)
+            arrayList.Add(new TransType(PAY_JINGDONG_RETURN, "京东钱包退货", "icon_jd.png", false)
             {
                 mIntTransCode = 100033,
                 mIntTransCodeSearch = 100032,
@@ -330,7 +330,7 @@ namespace NorvoVia.Sdk.Model
 
             arrayList.Add(new TransType(COUPON_DIANPING, "大众点评验券", "icon_dianping.png", true)
             {
-                mIntTransCode = 10072,
+                mIntTransCode = 100072,
                 mIntTransCodeSearch = 100071,
                 mStrInputTip = INPUT_TIP_COUPON_CODE,
                 mStrInputIcon = "icon_deal.png",
@@ -353,7 +353,7 @@ namespace NorvoVia.Sdk.Model
                 mIntMaxInputLength = 120
             });
 
-            arrayList.Add(new TransType(PAY_DIANPING_BILL, "百度钱包被扫", "icon_baidu.png", true)
+            arrayList.Add(new TransType(PAY_BAIDU_BILL, "百度钱包被扫", "icon_baidu.png", true)
             {
                 mIntTransCode = 100023,
                 mIntTransCodeSearch = 100022,

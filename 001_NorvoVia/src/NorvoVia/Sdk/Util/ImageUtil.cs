@@ -159,9 +159,12 @@ int width, int height)
                     // If no image reached the clipboard, the method returns null.
                     if (System.Windows.Forms.Clipboard.ContainsImage())
                     {
-                        bitmap = new Bitmap(System.Windows.Forms.Clipboard.GetImage());
-                        System.Windows.Forms.Clipboard.Clear();
-                        bitmap = GetSubBitmap(bitmap, left, top, width, height);
+                        using (Image image = System.Windows.Forms.Clipboard.GetImage())
+                        using (Bitmap screen = new Bitmap(image))
+                        {
+                            System.Windows.Forms.Clipboard.Clear();
+                            bitmap = GetSubBitmap(screen, left, top, width, height);
+                        }
                     }
                 }
                 //非DirectX直接抓图
@@ -172,6 +175,7 @@ int width, int height)
                     //用于绘图的Graphics对象，可用它来从屏幕抓图
                     Graphics graphics = Graphics.FromImage(bitmap);
                     graphics.CopyFromScreen(left, top, 0, 0, bitmap.Size);
+                    graphics.Dispose();
                 }
             }
             catch (Exception e)
