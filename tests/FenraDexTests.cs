@@ -124,16 +124,34 @@ namespace Tests
             long printed = spoolLength();
             find<TextBox>(Program.MainWindow, "txtMoney").Text = "12.5";
             find<TextBox>(Program.MainWindow, "txtCode").Text = "134567890123456789";
+            // The amount is read the same with a comma as decimal separator on the machine.
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
             find<Button>(Program.MainWindow, "btnPay").PerformClick();
+            Thread.CurrentThread.CurrentCulture = culture;
             pumpUntil(() => mDialogs.Count > 0 && spoolLength() > printed);
             Assert.Equal("ControlBill:", mDialogs[0]);
             Assert.False(Program.MainWindow.Visible);
+            Assert.Empty(Program.MainWindow.Controls.OfType<OpaqueLayer>());
 
             Program.MainWindow.Show();
             ListView list = find<ListView>(Program.MainWindow, "listBills");
             pumpUntil(() => list.Items.Count > 0);
             Assert.Equal("12.50", list.Items[0].SubItems[2].Text);
             Assert.True(list.Columns.Cast<ColumnHeader>().Sum(c => c.Width) <= list.ClientSize.Width - SystemInformation.VerticalScrollBarWidth);
+
+            // 重打印 pressed again while the slip still prints waits for it, then prints too.
+            Transaction paid = new Transaction(PosPCaller.getTransTypeById(TransType.PAY_ALL_SCAN));
+            paid.setTransDate("20261213");
+            paid.setTransTime("101010");
+            FormPopup receipt = new FormPopup();
+            receipt.ShowModel(new ControlBill(paid.getTransType(), paid), false);
+            printed = spoolLength();
+            find<Button>(receipt, "btnPrint").PerformClick();
+            find<Button>(receipt, "btnPrint").PerformClick();
+            Func<int> reprints = () => System.Text.Encoding.GetEncoding("GBK").GetString(File.ReadAllBytes(Path.Combine(StandIn.SpoolDir, "ReceiptPrinter.prn")).Skip((int)printed).ToArray()).Split(new[] { "重打印" }, StringSplitOptions.None).Length - 1;
+            pumpUntil(() => reprints() == 2);
+            receipt.Close();
 
             find<TextBox>(Program.MainWindow, "txtMoney").Text = "0.01";
             find<TextBox>(Program.MainWindow, "txtCode").Text = "00000000";
@@ -163,16 +181,28 @@ namespace Tests
             Button btnReturn = find<Button>(bill, "btnReturn");
             pumpUntil(() => btnReturn.Enabled);
             Assert.Equal(bill.Size, popup.ClientSize);
-            find<TextBox>(bill, "txtPass").Text = "000000";
+            // With no manager password stored in the settings, none is accepted.
+            find<TextBox>(bill, "txtPass").Text = "123456";
             btnReturn.PerformClick();
             pumpUntil(() => mDialogs.Count > 0);
             Assert.True(btnReturn.Enabled && popup.Visible);
+            Program.WriteConfig(Const.PasswordManager, "13900000000:" + MacUtil.encryptLoginPassword("13900000000", "654321"));
+
+            // A detail reply that cannot be read leaves nothing to void.
+            bill.onNorvoViaResponse(RemoteCaller.TRANS_ID_GET_TRANSACTION, 0, "{}");
+            pumpUntil(() => mDialogs.Count > 1);
+            find<TextBox>(bill, "txtPass").Text = "654321";
+            btnReturn.PerformClick();
+            Assert.True(btnReturn.Enabled);
+            btnReturn.Enabled = false;
+            Program.mNorvoViaCaller.getTransAndCouponInfo(bill, rowId);
+            pumpUntil(() => btnReturn.Enabled);
 
             long printed = spoolLength();
             find<TextBox>(bill, "txtPass").Text = FormStart.GetPasswordMananger();
             btnReturn.PerformClick();
             pumpUntil(() => popup.IsDisposed && spoolLength() > printed);
-            Assert.Equal(2, mDialogs.Count);
+            Assert.Equal(3, mDialogs.Count);
             Program.mNorvoViaCaller.getTransAndCouponInfo(l, rowId);
             pumpUntil(() => (r = l.poll()) != null);
             Assert.Equal("撤销", JObject.Parse(r.response)["transStateDesc"].ToString());

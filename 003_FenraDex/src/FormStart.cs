@@ -48,14 +48,14 @@ namespace FenraDex
 
         protected override void Dispose(bool disposing)
         {
-            if (disposing && components != null)
+            if (disposing)
             {
                 if (bitmap != null)
                 {
                     bitmap.Dispose();
                     bitmap = null;
                 }
-                components.Dispose();
+                components?.Dispose();
 
             }
             base.Dispose(disposing);
@@ -121,11 +121,11 @@ namespace FenraDex
         public static string GetPasswordMananger()
         {
             string passwordManager = Program.ReadConfig(Const.PasswordManager, "");
-            // With nothing stored, a fixed default is returned; otherwise the stored value is
-            // decrypted.
+            // With nothing stored (App.config ships the default), no password matches; otherwise
+            // the stored value is decrypted.
             if (string.IsNullOrEmpty(passwordManager))
             {
-                passwordManager = "123456";
+                passwordManager = null;
             }
             else
             {

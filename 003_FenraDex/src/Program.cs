@@ -223,7 +223,7 @@ namespace FenraDex
     {
         IWin32Window owner1 = owner == null ? (IWin32Window)Program.MainWindow : owner;
         if (owner1 != null)
-            MessageBox.Show(owner, s, "提示", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+            MessageBox.Show(owner1, s, "提示", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
         else
             MessageBox.Show(s, "提示", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
     }
@@ -232,6 +232,8 @@ namespace FenraDex
     {
       Program.showToast("重新启动程序！", (IWin32Window) null);
       Application.Exit();
+      // 先释放单实例事件，新进程才不会把自己当作第二个实例
+      Program.ProgramStarted?.Close();
       Application.Restart();
     }
 

@@ -127,12 +127,16 @@ namespace FenraDex.Controls
                 m_OpaqueLayer = new OpaqueLayer(alpha, IsShowLoadingImage);
                 //把添加的控件加入到父对象当中
                 control.Controls.Add(m_OpaqueLayer);
-                //指定加载图形可见
-                pictureBox_Loading.Visible = IsShowLoadingImage;
-                //指定提示文字的内容
-                label1.Text = info;
-                //指定文字提示框的左右位置
-                label1.Location = new System.Drawing.Point(-(label1.Width / 2), label1.Location.Y);
+                //不加载图形时没有图形和提示文字
+                if (IsShowLoadingImage)
+                {
+                    //指定加载图形可见
+                    pictureBox_Loading.Visible = IsShowLoadingImage;
+                    //指定提示文字的内容
+                    label1.Text = info;
+                    //指定文字提示框的左右位置
+                    label1.Location = new System.Drawing.Point(-(label1.Width / 2), label1.Location.Y);
+                }
                 //设置遮罩项填充的范围
                 m_OpaqueLayer.Dock = System.Windows.Forms.DockStyle.Fill;
                 //呈现给用户的 Z 顺序。此属性的默认值 BringToFront
@@ -153,8 +157,8 @@ namespace FenraDex.Controls
         /// </summary>
         public static void HideLayer()
         {
-            // Hides and disables the last shown layer and drops the static reference; the layer
-            // stays in its parent's Controls collection. With no layer shown, nothing happens.
+            // Hides, disables and disposes the last shown layer, which leaves its parent's Controls
+            // collection, and drops the static reference. With no layer shown, nothing happens.
             try
             {
                 //判断对象是否为空
@@ -165,6 +169,7 @@ namespace FenraDex.Controls
                     //让指定的控件对象可用或不可用
                     m_OpaqueLayer.Enabled = false;
                     //释放OpaqueLayer对象
+                    m_OpaqueLayer.Dispose();
                     m_OpaqueLayer = null;
                 }
             }
@@ -234,6 +239,8 @@ namespace FenraDex.Controls
             // ControlStyles.Opaque skips background erasing, so this fill is the only thing
             // painted over what lies beneath.
             e.Graphics.FillRectangle(brush, 0, 0, x, y); //填充
+            pen.Dispose();
+            brush.Dispose();
         }
         #endregion
 

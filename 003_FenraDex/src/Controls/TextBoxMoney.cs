@@ -28,7 +28,7 @@ namespace FenraDex.Controls
             string valStr;
             try
             {
-                var valDecimal = System.Convert.ToDecimal(this.Text);
+                var valDecimal = System.Convert.ToDecimal(this.Text, CultureInfo.InvariantCulture);
                 // Convert.ToInt64 rounds to a whole number; 12.34 gives 1234. Empty or unparsable
                 // text, or a value beyond the Int64 range, yields "0".
                 valStr = System.Convert.ToInt64(valDecimal * 100).ToString();
@@ -46,7 +46,7 @@ namespace FenraDex.Controls
             decimal money = 0;
             try
             {
-                money = System.Convert.ToDecimal(this.Text);
+                money = System.Convert.ToDecimal(this.Text, CultureInfo.InvariantCulture);
             }
             catch
             {

@@ -205,7 +205,8 @@ namespace FenraDex.TransControl
                         // The first 10 characters of transDate are the date and the rest is the
                         // time, so a 16-character value gives a 10-character date and a
                         // 6-character time. A value shorter than 10 characters, or any missing
-                        // key, throws inside this try, and then ShowData is not called.
+                        // key, throws inside this try, and then ShowData is not called and no
+                        // record is kept to cancel.
                         mTrans.setTransDate(jo.GetValue("transDate").ToString().Substring(0,10));
                         mTrans.setTransTime(jo.GetValue("transDate").ToString().Substring(10));
 
@@ -225,7 +226,8 @@ namespace FenraDex.TransControl
                     }
                     catch (Exception e)
                     {
-                        e.ToString();
+                        mTrans = null;
+                        Program.showToast("交易详情解析失败：" + e.Message, this.ParentForm);
                     }
                 }
             }
