@@ -312,11 +312,12 @@ namespace SolveLia
 
         public static String GetPasswordMananger()
         {
-            // An empty setting gives a fixed default. Otherwise the stored text is decrypted.
+            // An empty setting (App.config ships the default) matches no password. Otherwise the
+            // stored text is decrypted.
             string strPwd = ReadConfig(SolveLia.Const.PasswordManager, "");
             if (String.IsNullOrEmpty(strPwd))
             {
-                strPwd = "123456";
+                strPwd = null;
             }
             else
             {
@@ -335,6 +336,8 @@ namespace SolveLia
             // started.
             showToast(App.Current.MainWindow, "重新启动程序！");
             App.Current.Shutdown();
+            // 先释放单实例事件，新进程才不会把自己当作第二个实例
+            ProgramStarted?.Close();
             System.Windows.Forms.Application.Restart();
         }
 
@@ -638,6 +641,7 @@ namespace SolveLia
 
             trayIcon = new NotifyIcon();
             trayIcon.Icon = new System.Drawing.Icon(icoStream);
+            icoStream.Dispose();
             trayIcon.Text = "都能收";
             trayIcon.Visible = true;
             trayIcon.DoubleClick += new EventHandler(TrayMenuShowMainWindow);
@@ -727,6 +731,7 @@ namespace SolveLia
                 // ShowDialog blocks until the window closes. mConfigWindow is therefore non-null
                 // only during that call and is always reset afterwards.
                 mConfigWindow.ShowDialog();
+                trayIcon.ContextMenu.MenuItems[2].Checked = false;
             }else{
                 mConfigWindow.Close();
                 trayIcon.ContextMenu.MenuItems[2].Checked = false;

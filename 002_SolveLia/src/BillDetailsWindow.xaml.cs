@@ -116,6 +116,12 @@ namespace SolveLia
         /// <param name="e"></param>
         private void btnCancel_Click(object sender, RoutedEventArgs e)
         {
+            // Before the detail reply is read there is nothing to void.
+            if (this.mTrans == null)
+            {
+                return;
+            }
+
             if (isPasswordManagerEnabled)
             {
                 if (!txtPass.Password.Equals(App.GetPasswordMananger()))
@@ -282,8 +288,7 @@ namespace SolveLia
                 else
                 {
                     // mTrans is replaced before parsing. A missing key, or a transDate shorter
-                    // than 10 characters, throws and is swallowed, leaving a partly filled mTrans
-                    // and nothing redrawn.
+                    // than 10 characters, throws; the error is shown and no mTrans is kept.
                     this.mTrans = new Transaction();
                     try
                     {
@@ -342,7 +347,8 @@ namespace SolveLia
                     }
                     catch (Exception ex)
                     {
-                        ex.ToString();
+                        this.mTrans = null;
+                        App.showToast("交易详情解析失败：" + ex.Message);
                     }
                 }
             }

@@ -67,14 +67,14 @@ namespace SolveLia
             string path = System.AppDomain.CurrentDomain.BaseDirectory + "SolveLiaWin.exe";
             string name = Path.GetFileNameWithoutExtension(path);
             RegistryKey hKLM = Registry.LocalMachine;
-            // HKLM Run applies to every user; opening it writable needs administrator rights.
-            RegistryKey software = hKLM.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true);
-            if (software == null)
-            {
-                software = hKLM.CreateSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run");
-            }
             try
             {
+                // HKLM Run applies to every user; opening it writable needs administrator rights.
+                RegistryKey software = hKLM.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true);
+                if (software == null)
+                {
+                    software = hKLM.CreateSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run");
+                }
                 // Any existing Run entry is removed first, so unticking auto-start leaves no entry
                 // and ticking leaves exactly one, named after the exe without its extension.
                 if (software.GetValue(name) != null)
@@ -89,8 +89,8 @@ namespace SolveLia
             }
             catch (Exception e)
             {
-                // Failures inside the try appear as a toast and do not stop ButtonSaveLogin_Click
-                // from restarting the application.
+                // Failures inside the try, opening the key without administrator rights too, appear
+                // as a toast and do not stop ButtonSaveLogin_Click from restarting the application.
                 App.showToast(this, "错误消息为：" + e.Message);
             }
         }
@@ -460,6 +460,8 @@ namespace SolveLia
                 if (bmp != null)
                 {
                     string money = FloatingWindow.StringOcr(bmp);
+                    // Disposed so the capture file can be saved over again.
+                    bmp.Dispose();
                     // e.g. "¥12.50" becomes "12.50".
                     txtMoney0.Text = money.Replace(CurrencySymbol, String.Empty);
                 }
@@ -514,8 +516,8 @@ namespace SolveLia
         }
 
         /// <summary>
-        /// Returns -1 after a toast for empty input, which every caller's range check rejects; the
-        /// caller then shows its own toast as well.
+        /// Returns -1 after a toast for empty input, and -1 for text that is no whole number, which
+        /// every caller's range check rejects; the caller then shows its own toast as well.
         /// </summary>
         private int CheckNull(string t, string v)
         {
@@ -526,19 +528,25 @@ namespace SolveLia
             }
             else
             {
-                return Convert.ToInt32(v);
+                int n;
+                return int.TryParse(v, out n) ? n : -1;
             }
         }
 
         private void ButtonSetScreen_Click(object sender, RoutedEventArgs e)
         {
+            // The fields are read before the window hides, so a wrong one leaves it shown.
+            int left, top, w, h;
+            if (!int.TryParse(txtLeft.Text, out left) || !int.TryParse(txtTop.Text, out top)
+                || !int.TryParse(txtWidth.Text, out w) || !int.TryParse(txtHeight.Text, out h))
+            {
+                App.showToast(this, "请设置正确的截图区域！");
+                return;
+            }
             // The window is hidden before capturing so it is not part of the captured screen.
             Hide();
             System.Threading.Thread.Sleep(30);
-            screenCapture.StartCapture(30, Convert.ToInt32(txtLeft.Text),
-                Convert.ToInt32(txtTop.Text),
-                Convert.ToInt32(txtWidth.Text),
-                Convert.ToInt32(txtHeight.Text));
+            screenCapture.StartCapture(30, left, top, w, h);
         }
 
         private void OnScreenCaptured(object sender, ScreenCapturedEventArgs e)
@@ -553,6 +561,7 @@ namespace SolveLia
             // Overwrites capturedMoney.bmp next to the exe; the constructor and the OCR test both
             // read from this file.
             bmp.Save(bmpName);
+            bmp.Dispose();
             Show();
         }
 

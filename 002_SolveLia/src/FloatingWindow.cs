@@ -273,6 +273,8 @@ namespace SolveLia
 					{
 						Bitmap b = ImageUtil.CopyScreen(screenType, moneyLeft, moneyTop, moneyWidth, moneyHeight);
 						ret = StringOcr(b);
+						if (b != null)
+							b.Dispose();
 					}
 					catch (Exception ex)
 					{
@@ -294,7 +296,7 @@ namespace SolveLia
 				try
 				{
 					Tesseract.Pix p = Tesseract.PixConverter.ToPix(src);
-					Tesseract.TesseractEngine ocr = new Tesseract.TesseractEngine(@"./tessdata", "eng");
+					Tesseract.TesseractEngine ocr = new Tesseract.TesseractEngine(AppDomain.CurrentDomain.BaseDirectory + "tessdata", "eng");
 					// Limits recognition to digits, separators and currency signs, so other screen
 					// text is not read as part of the amount.
 					ocr.SetVariable("tessedit_char_whitelist", "0123456789$¥.," + CurrencySymbol);
@@ -302,6 +304,9 @@ namespace SolveLia
 					ocr.SetVariable("tessedit_pageseg_mode", "3");
 					Tesseract.Page Buffer = ocr.Process(p);
 					ret = Buffer.GetText().Trim().Replace(" ", string.Empty);
+					Buffer.Dispose();
+					ocr.Dispose();
+					p.Dispose();
 				}
 				catch (Exception e1)
 				{

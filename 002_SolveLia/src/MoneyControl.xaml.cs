@@ -61,6 +61,8 @@ namespace SolveLia
             {
                 System.Drawing.Bitmap moneyBitmap = ImageUtil.CopyScreen(screenType, moneyLeft, moneyTop, moneyWidth, moneyHeight);
                 string ocrMoney = FloatingWindow.StringOcr(moneyBitmap);
+                if (moneyBitmap != null)
+                    moneyBitmap.Dispose();
                 // Empty or "0" results leave the field blank. The zh-CN currency symbol is removed
                 // so only the number remains.
                 if (!string.IsNullOrEmpty(ocrMoney) && ocrMoney != "0")

@@ -131,6 +131,7 @@ namespace SolveLia
             }
             else//调用失败
             {
+                timer.Stop();
                 App.ShowResultWindow(success, response, null, parentWindow);
             }
 

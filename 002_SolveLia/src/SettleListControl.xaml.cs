@@ -138,10 +138,9 @@ namespace SolveLia
                 App.showToast("请指定要显示的页码！");
                 return;
             }
-            // Non-numeric text throws FormatException here. A number outside 1..pageCount is
-            // ignored without a message.
-            int p = System.Convert.ToInt32(txtPage.Text);
-            if (p <= pageCount && p > 0)
+            // Non-numeric text, like a number outside 1..pageCount, is ignored without a message.
+            int p;
+            if (int.TryParse(txtPage.Text, out p) && p <= pageCount && p > 0)
             {
                 ShowDataPage(p);
             }

@@ -89,6 +89,11 @@ namespace SolveLia
         private void btnCancel_Click(object sender, RoutedEventArgs e)
         { //收银员撤销消费
 
+            // Before the lookup reply is read there is nothing to void.
+            if (mTrans == null)
+            {
+                return;
+            }
             if (isPasswordManagerEnabled && txtPass.Password != App.GetPasswordMananger())
             {
                 App.showToast("请先输入正确的主管密码！");
@@ -236,8 +241,8 @@ namespace SolveLia
                 else
                 {
                     // Every key read below must be present. GetValue returns null for a missing
-                    // key, so the ToString call throws. The catch swallows it and ShowData is
-                    // skipped, which leaves mTrans only partly filled.
+                    // key, so the ToString call throws. The catch shows the error, ShowData is
+                    // skipped and no mTrans is kept.
                     mTrans = new Transaction();
                     try
                     {
@@ -291,7 +296,8 @@ namespace SolveLia
                     }
                     catch (Exception ex)
                     {
-                        ex.ToString();
+                        mTrans = null;
+                        App.showToast("交易详情解析失败：" + ex.Message);
                     }
                 }
             }

@@ -154,7 +154,7 @@ namespace SolveLia
                 }
                 catch (Exception e)
                 {
-                    e.ToString();
+                    App.showToast(this, "统计数据解析失败：" + e.Message);
                 }
             }
             else

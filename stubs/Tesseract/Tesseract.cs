@@ -1,12 +1,17 @@
 // Stand-in for the Tesseract OCR engine, which no served package gives: the members that the WPF
 // client's FloatingWindow.StringOcr calls. With no engine behind it, it finds no text.
+using System;
 using System.Drawing;
 
 namespace Tesseract
 {
-    public class Pix
+    public class Pix : IDisposable
     {
         public Bitmap Image;
+
+        public void Dispose()
+        {
+        }
     }
 
     public static class PixConverter
@@ -17,15 +22,19 @@ namespace Tesseract
         }
     }
 
-    public class Page
+    public class Page : IDisposable
     {
         public string GetText()
         {
             return "";
         }
+
+        public void Dispose()
+        {
+        }
     }
 
-    public class TesseractEngine
+    public class TesseractEngine : IDisposable
     {
         public TesseractEngine(string dataPath, string language)
         {
@@ -39,6 +48,10 @@ namespace Tesseract
         public Page Process(Pix image)
         {
             return new Page();
+        }
+
+        public void Dispose()
+        {
         }
     }
 }
