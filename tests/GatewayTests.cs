@@ -171,9 +171,9 @@ namespace Tests
             c.sendVerifyCode(l, "13800000009");
             ok(l.next());
             string code = StandIn.output().Split('\n').Last(x => x.StartsWith("验证码 13800000009")).Split(' ').Last().Trim();
-            c.resetPasswordByMoblie(l, "13800000009", "000000", "222222");
+            c.resetPasswordByMobile(l, "13800000009", "000000", "222222");
             Assert.Equal("验证码错误！", l.next().response);
-            c.resetPasswordByMoblie(l, "13800000009", code, "222222");
+            c.resetPasswordByMobile(l, "13800000009", code, "222222");
             ok(l.next());
             c.getRealTimeTransAndCouponList(l, "3", PosPCaller.mStrPointId + ";" + PosPCaller.mStrPosId, Today, Today, 1, 50);
             c.loginUser(l, "13800000009", "222222");

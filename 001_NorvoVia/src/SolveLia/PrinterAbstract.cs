@@ -114,20 +114,19 @@ namespace SolveLia
                     s += padding;
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                e.ToString();
             }
             s += "\n";
             return s;
         }
 
         /// <summary>
-        /// Puts pre at the left and surfix at the right, padding between them to lineLen GBK
+        /// Puts pre at the left and suffix at the right, padding between them to lineLen GBK
         /// columns. If the two together overflow the line, no padding is added. A null or empty pre
         /// makes the whole line the right-hand value.
         /// </summary>
-        public string getFullLine(string pre, string surfix, int lineLen, char padding)
+        public string getFullLine(string pre, string suffix, int lineLen, char padding)
         {
             string s = pre;
             int len = 0;
@@ -137,11 +136,11 @@ namespace SolveLia
                 // a non-empty pre.
                 if (string.IsNullOrEmpty(pre))
                 {
-                    len = Encoding.GetEncoding("GBK").GetBytes(surfix).Length;
+                    len = Encoding.GetEncoding("GBK").GetBytes(suffix).Length;
                 }
                 else
                 {
-                    len = Encoding.GetEncoding("GBK").GetBytes(pre).Length + Encoding.GetEncoding("GBK").GetBytes(surfix).Length;
+                    len = Encoding.GetEncoding("GBK").GetBytes(pre).Length + Encoding.GetEncoding("GBK").GetBytes(suffix).Length;
                 }
 
                 for (int i = 0; i < lineLen - len; i++)
@@ -149,11 +148,10 @@ namespace SolveLia
                     s += padding;
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                e.ToString();
             }
-            s += surfix + "\n";
+            s += suffix + "\n";
             return s;
         }
 
@@ -163,9 +161,9 @@ namespace SolveLia
             printString(s, fType);
         }
 
-        public void printFullLine(string pre, string surfix, int fType, char padding)
+        public void printFullLine(string pre, string suffix, int fType, char padding)
         {
-            string s = getFullLine(pre, surfix, FONT_LINE_COUNT[fType], padding);
+            string s = getFullLine(pre, suffix, FONT_LINE_COUNT[fType], padding);
             // A line with no label is printed right-aligned so the value keeps to the right edge.
             if (string.IsNullOrEmpty(pre))
             {
@@ -204,9 +202,9 @@ namespace SolveLia
             printBitmap(bmpCode, ALIGN_CENTER);
             printCenteredLine("--", FONT_NORMAL, '-');
 
-            printString("左对齐\n", 0, ALIGN_LEFT);
-            printString("右对齐\n", 0, ALIGN_RIGHT);
-            printString("居中对齐\n", 0, ALIGN_CENTER);
+            printString("左对齐\n", FONT_NORMAL, ALIGN_LEFT);
+            printString("右对齐\n", FONT_NORMAL, ALIGN_RIGHT);
+            printString("居中对齐\n", FONT_NORMAL, ALIGN_CENTER);
             printCenteredLine("--", FONT_NORMAL, '-');
 
             // These sample strings are longer than the line widths so wrapping can be checked in
@@ -404,8 +402,8 @@ namespace SolveLia
                 if (mTrans.getTransAmount() > 0)
                 {
                     string s = "消费金额：\n";
-                    // Types 4 and 28 print their amount under the refund label.
-                    if (transType == 4 || transType == 28)
+                    // Returns print their amount under the refund label.
+                    if (transType == TransType.RETURN || transType == TransType.PAY_ALL_RETURN)
                     {
                         s = "退货金额：\n";
                     }
@@ -415,7 +413,7 @@ namespace SolveLia
 
                 switch (transType)
                 {
-                    case 23:
+                    case TransType.COUPON_DIANPING:
                         if (StringUtil.notEmpty(mTrans.getCouponNo())) {
                             printString("承兑串码：\n", FONT_NORMAL);
                             // A second masking pass changes nothing, since the result keeps its
@@ -447,9 +445,9 @@ namespace SolveLia
                             printString(mTrans.getTransMoneyString(mTrans.getFinalAmount()), FONT_DOUBLE_H, ALIGN_RIGHT);
                         }
                         break;
-                    case 28:
+                    case TransType.PAY_ALL_RETURN:
                         break;
-                    case 15:
+                    case TransType.COUPON_MEITUAN:
                         if (StringUtil.notEmpty(mTrans.getCouponNo())) {
                             printString("承兑串码：\n", FONT_NORMAL);
                             printString(maskCardNo(maskCardNo(mTrans.getCouponNo())), FONT_DOUBLE_H, ALIGN_RIGHT);
@@ -458,16 +456,16 @@ namespace SolveLia
                             printFullLine("券名称：", mTrans.getCouponName(), FONT_NORMAL, ' ');
                         }
                         break;
-                    case 0:
-                    case 1:
-                    case 2:
+                    case TransType.COUPON_CODE:
+                    case TransType.COUPON_MOBILE:
+                    case TransType.COUPON_BANK:
                         if (StringUtil.notEmpty(mTrans.getCouponNo())) {
                             printString("承兑串码：\n", FONT_NORMAL);
                             printString(maskCardNo(maskCardNo(mTrans.getCouponNo())), FONT_DOUBLE_H, ALIGN_RIGHT);
                         }
                         if (StringUtil.notEmpty(mTrans.getCardNo())) {
                             string s = "承兑手机号：\n";
-                            if (transType == 2) {
+                            if (transType == TransType.COUPON_BANK) {
                                 s = "承兑卡号：\n";
                             }
                             printString(s, FONT_NORMAL);
@@ -483,14 +481,14 @@ namespace SolveLia
                             printString(mTrans.getTransMoneyString(mTrans.getFinalAmount()), FONT_DOUBLE_H, ALIGN_RIGHT);
                         }
                         break;
-                    case 3:
+                    case TransType.PAY_ALL_CANCEL:
                         if (StringUtil.notEmpty(mTrans.getCouponNo())) {
                             printString("承兑串码：\n", FONT_NORMAL);
                             printString(maskCardNo(maskCardNo(mTrans.getCouponNo())), FONT_DOUBLE_H, ALIGN_RIGHT);
                         }
                         printFullLine("原参考号：", mTrans.getOrigRefNo(), FONT_NORMAL, ' ');
                         break;
-                    case 4:
+                    case TransType.RETURN:
                         if (StringUtil.notEmpty(mTrans.getCouponNo())) {
                             printString("承兑串码：\n", FONT_NORMAL);
                             printString(maskCardNo(maskCardNo(mTrans.getCouponNo())), FONT_DOUBLE_H, ALIGN_RIGHT);

@@ -89,9 +89,8 @@ namespace SolveLia
                     Marshal.FreeHGlobal(buf);
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                e.ToString();
             }
             return list;
         }

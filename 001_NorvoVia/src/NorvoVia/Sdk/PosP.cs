@@ -76,8 +76,6 @@ namespace NorvoVia.Sdk
                 socket.Shutdown(SocketShutdown.Both);
                 socket.Close();
 
-                string strData = ByteUtil.getHexStr(buf);
-                strData = strData == null ? "" : strData;
                 if (buf == null || buf.Length < 15)
                 {
                     response = "PosP响应数据异常：" + ByteUtil.getHexStr(buf);
@@ -90,7 +88,6 @@ namespace NorvoVia.Sdk
             }
             catch (Exception ex)
             {
-                ex.ToString();
                 response = ex.Message;
             }
         }
@@ -263,7 +260,7 @@ namespace NorvoVia.Sdk
         }
 
         // 手机动态密码找回密码
-        public void resetPasswordByMoblie(NorvoViaListener listener,
+        public void resetPasswordByMobile(NorvoViaListener listener,
             string mobile, string verifyCode, string password)
         {
             if (initCall(listener, false, 0))
@@ -283,9 +280,9 @@ namespace NorvoVia.Sdk
         {
             if (initCall(listener, false, 0))
             {
-                PosPCaller.mUser = new NorvoVia.Sdk.Model.User("Pos_" + posId);
-                PosPCaller.mUser.setUserType(9);
-                PosPCaller.mUser.setStatus(1);
+                PosPCaller.mUser = new User("Pos_" + posId);
+                PosPCaller.mUser.setUserType(User.USER_TYPE_POS);
+                PosPCaller.mUser.setStatus(User.STATUS_LOGINED);
                 PosPCaller.mUser.setLoginTime(DateTime.Now);
 
                 PosPCaller.mStrPosId = posId;
@@ -435,7 +432,7 @@ namespace NorvoVia.Sdk
             }
             else
             {
-                PosPCaller.mUser = new NorvoVia.Sdk.Model.User(mStrLogin);
+                PosPCaller.mUser = new User(mStrLogin);
                 PosPCaller.mUser.setSigning(int.Parse(json.GetValue("signing").ToString()));
                 PosPCaller.mUser.setId(json.GetValue("userid").ToString());
                 PosPCaller.mUser.setUserType(Convert.ToInt32(json.GetValue("userType").ToString()));
@@ -443,15 +440,15 @@ namespace NorvoVia.Sdk
                 PosPCaller.mUser.setWangdianUuid(json.GetValue("wangdianId").ToString());
                 PosPCaller.mUser.setShopName(json.GetValue("shopName").ToString());
                 PosPCaller.mUser.setShopLogoUrl((string)json.GetValue("photo_url"));
-                PosPCaller.mUser.setStatus(1);
+                PosPCaller.mUser.setStatus(User.STATUS_LOGINED);
                 PosPCaller.mUser.setLoginTime(DateTime.Now);
                 if (PosPCaller.mIntCommandId == TRANS_ID_LOGIN_POS)
                 {
                     //已签约
                     if(PosPCaller.mUser.getSigning() == 1)
                     {
-                        if (PosPCaller.mUser.getUserType() == 0 ||
-                            PosPCaller.mUser.getUserType() == 1)
+                        if (PosPCaller.mUser.getUserType() == User.USER_TYPE_MANAGER ||
+                            PosPCaller.mUser.getUserType() == User.USER_TYPE_OPERATOR)
                         {
                             PosPCaller.mStrPointId = json.GetValue("shopNumber").ToString();
                             PosPCaller.mUser.setPointId(PosPCaller.mStrPointId);
@@ -561,9 +558,8 @@ namespace NorvoVia.Sdk
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                ex.ToString();
                 response = "@远程调用失败@";
             }
             if (mListener != null)

@@ -171,7 +171,7 @@ namespace NorvoVia.Sdk
                 response = "未指定回调对象！";
             else if (check)
             {
-                if (mUser == null || mUser.getStatus() == 0)
+                if (mUser == null || mUser.getStatus() == User.STATUS_LOGOUT)
                     response = "请先登录！";
                 else if(right >0&&!mUser.hasRight(right) )
                     response = "您没有对应操作权限！";
@@ -241,18 +241,18 @@ namespace NorvoVia.Sdk
                         {
                             transtype.mBoolPermitted = true;
                         }
-                        else if (transtype.mIntId == 29)
+                        else if (transtype.mIntId == TransType.PAY_ALL_SEARCH)
                         {
                             transtype.mBoolPermitted = true;
                         }
                     }
                 }
             }
-            mUser.setStatus(1);
+            mUser.setStatus(User.STATUS_LOGINED);
             mUser.setShopNamePos(TlvUtil.getTlv(tlvs, 94).getValue());
             if (StringUtil.empty(mUser.getShopName()))
                 mUser.setShopName(TlvUtil.getTlv(tlvs, 94).getValue());
-            return mStrPinKey != null && mStrMacKey != null ? 0 : 999;
+            return mStrPinKey != null && mStrMacKey != null ? SUCCESS : 999;
         }
 
         // 按编号查找交易类型
@@ -271,7 +271,7 @@ namespace NorvoVia.Sdk
         // 15.1.1 优惠券查找(代金券)
         public void couponCodeSearch(NorvoViaListener listener, string coupon, string amount)
         {
-            if (!initCall(listener, true, 0)) return;
+            if (!initCall(listener, true, TransType.COUPON_CODE)) return;
             mIntCommandId = TRANS_ID_COUPON_CODE_SEARCH;
             mIntTransId = mIntCommandId;
             // 解析数据
@@ -293,7 +293,7 @@ namespace NorvoVia.Sdk
         // 15.1.2 优惠券查找(手机)
         public void couponMobileSearch(NorvoViaListener listener, string mobile, string amount)
         {
-            if (!initCall(listener, true, 1)) return;
+            if (!initCall(listener, true, TransType.COUPON_MOBILE)) return;
             mIntCommandId = TRANS_ID_COUPON_MOBILE_SEARCH;
             mIntTransId = mIntCommandId;
             // 解析数据
@@ -315,7 +315,7 @@ namespace NorvoVia.Sdk
         // 15.1.3 优惠券查找(银行卡)
         public void couponBankSearch(NorvoViaListener listener, string card, string amount)
         {
-            if (!initCall(listener, true, 2)) return;
+            if (!initCall(listener, true, TransType.COUPON_BANK)) return;
             mIntCommandId = TRANS_ID_COUPON_BANK_SEARCH;
             mIntTransId = mIntCommandId;
             // 解析数据
@@ -338,7 +338,7 @@ namespace NorvoVia.Sdk
         public void couponCodeCheck(NorvoViaListener listener, string coupon, string amount,
              bool check, string verify)
         {
-            if (!initCall(listener, true, 0)) return;
+            if (!initCall(listener, true, TransType.COUPON_CODE)) return;
             mIntCommandId = TRANS_ID_COUPON_CODE_CHECK;
             mIntTransId = mIntCommandId;
             // 解析数据
@@ -363,7 +363,7 @@ namespace NorvoVia.Sdk
         public void couponMobileCheck(NorvoViaListener listener, string mobile, string coupon, string amount,
              bool check, string verify)
         {
-            if (!initCall(listener, true, 1)) return;
+            if (!initCall(listener, true, TransType.COUPON_MOBILE)) return;
             mIntCommandId = TRANS_ID_COUPON_MOBILE_CHECK;
             mIntTransId = mIntCommandId;
             // 解析数据
@@ -389,7 +389,7 @@ namespace NorvoVia.Sdk
         public void couponBankCheck(NorvoViaListener listener, string card, string coupon, string amount,
              bool check, string verify)
         {
-            if (!initCall(listener, true, 2)) return;
+            if (!initCall(listener, true, TransType.COUPON_BANK)) return;
             mIntCommandId = TRANS_ID_COUPON_BANK_CHECK;
             mIntTransId = mIntCommandId;
             // 解析数据
@@ -417,7 +417,7 @@ namespace NorvoVia.Sdk
                    string amount, string trace, string refer, string transType, string bill, string card, string coupon)
         {
 
-            if (!initCall(listener, true, 3)) return;
+            if (!initCall(listener, true, TransType.PAY_ALL_CANCEL)) return;
             mIntCommandId = TRANS_ID_CANCEL_DEAL;
             mIntTransId = mIntCommandId;
             // 解析数据
@@ -449,7 +449,7 @@ namespace NorvoVia.Sdk
             string amount, string refer, string transDate)
         {
 
-            if (!initCall(listener, true, 4)) return;
+            if (!initCall(listener, true, TransType.RETURN)) return;
             mIntCommandId = TRANS_ID_RETURN_DEAL;
             mIntTransId = mIntCommandId;
             // 解析数据
@@ -605,7 +605,7 @@ namespace NorvoVia.Sdk
         // 美团验券预处理
         public void couponMeituanSearch(NorvoViaListener listener, string coupon)
         {
-            if (!initCall(listener, true, 15)) return;
+            if (!initCall(listener, true, TransType.COUPON_MEITUAN)) return;
             mIntCommandId = TRANS_ID_COUPON_MEITUAN_SEARCH;
             mIntTransId = mIntCommandId;
             // 解析数据
@@ -626,7 +626,7 @@ namespace NorvoVia.Sdk
         // 美团验券确认
         public void couponMeituanCheck(NorvoViaListener listener, string coupon)
         {
-            if (!initCall(listener, true, 15)) return;
+            if (!initCall(listener, true, TransType.COUPON_MEITUAN)) return;
             mIntCommandId = TRANS_ID_COUPON_MEITUAN_CHECK;
             mIntTransId = mIntCommandId;
             // 解析数据
@@ -681,7 +681,7 @@ namespace NorvoVia.Sdk
             {
                 switch (success)
                 {
-                    case 0:         // 成功
+                    case SUCCESS:
                         // 解析数据
                         switch (transId)
                         {
@@ -807,7 +807,7 @@ namespace NorvoVia.Sdk
         // 闪惠结算确认
         public void payDianpingConfirm(NorvoViaListener listener, string bill)
         {
-            if (!initCall(listener, true, 22)) return;
+            if (!initCall(listener, true, TransType.PAY_DIANPING_CONFIRM)) return;
             mIntCommandId = TRANS_ID_PAY_DIANPING_CONFIRM;
             mIntTransId = mIntCommandId;
             // 解析数据
@@ -827,7 +827,7 @@ namespace NorvoVia.Sdk
         // 点评验券查询
         public void couponDianpingSearch(NorvoViaListener listener, string coupon)
         {
-            if (!initCall(listener, true, 23)) return;
+            if (!initCall(listener, true, TransType.COUPON_DIANPING)) return;
             mIntCommandId = TRANS_ID_COUPON_DIANPING_SEARCH;
             mIntTransId = mIntCommandId;
             // 解析数据
@@ -847,7 +847,7 @@ namespace NorvoVia.Sdk
         // 点评验券确认
         public void couponDianpingCheck(NorvoViaListener listener, string coupon, int count)
         {
-            if (!initCall(listener, true, 23)) return;
+            if (!initCall(listener, true, TransType.COUPON_DIANPING)) return;
             mIntCommandId = TRANS_ID_COUPON_DIANPING_CHECK;
             mIntTransId = mIntCommandId;
             // 解析数据

@@ -46,7 +46,7 @@ namespace NorvoVia.Sdk
             int len = 0;
             //2012-07-31 计算命令长度时，要减去两个字节的命令长度
             len = body.Length + 5 + 3 + 5;
-            byte[] command = { (byte)(len / 256), (byte)(len % 256), (byte)0x60, 0, 3, 0, 0 };
+            byte[] command = { (byte)(len / 256), (byte)(len % 256), 0x60, 0, 3, 0, 0 };
             byte[] head = ByteUtil.getBytes(8, String.Format("{0,3:D3}{1,5:D5}", tlvs.Count, body.Length));
             res = ByteUtil.getHexStr(command) + ByteUtil.getHexStr(head) + res;
             return res;
@@ -238,9 +238,8 @@ namespace NorvoVia.Sdk
                 }
                 return json.ToString();
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                e.ToString();
             }
             return "";
         }

@@ -61,7 +61,7 @@ namespace NorvoVia.Sdk.Model
                 for (int i = position + 2; i < position + 22; i++)
                 {
                     if (valueByte[i] != 0)
-                      this.mStrCode += (char)((byte)valueByte[i]);
+                      this.mStrCode += (char)valueByte[i];
                 }
                 this.mIntPrice = 0;
                 string price = "";

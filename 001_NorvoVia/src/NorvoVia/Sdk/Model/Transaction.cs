@@ -282,7 +282,7 @@ namespace NorvoVia.Sdk.Model
             // Rounding absorbs binary error: 12.34 * 100 is stored as 1234.0000000000002, and the
             // cast alone would truncate such values. At an exact half, Math.Round goes to the even
             // neighbour.
-            long r = (long)(Math.Round((double)(d * 100)));
+            long r = (long)Math.Round(d * 100);
             return r;
         }
 

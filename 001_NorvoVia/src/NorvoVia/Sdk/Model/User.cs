@@ -50,7 +50,7 @@ namespace NorvoVia.Sdk.Model
 		{
 			// A user created by name alone is an operator (type 1) whose login is the same as the
 			// name.
-			this.setUserType(1);
+			this.setUserType(USER_TYPE_OPERATOR);
 			this.setUserName(userName);
 			this.setLogin(userName);
 		}

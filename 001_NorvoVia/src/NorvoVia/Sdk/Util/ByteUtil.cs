@@ -241,8 +241,6 @@ namespace NorvoVia.Sdk.Util
             b = new byte[byteStr.Length / 2];
             for (int i = 0; i < byteStr.Length / 2; i++)
             {
-                byte[] tempBytes = new byte[1];
-                tempBytes[0] = ByteUtil.int2byte(Convert.ToInt32(byteStr.Substring(2 * i, 2),16))[3];
                 // Parses one pair of hex digits (0..255) and keeps the low byte of the big-endian
                 // int, which is that value; a non-hex character throws FormatException.
                 b[i] = ByteUtil.int2byte(Convert.ToInt32(byteStr.Substring(2 * i, 2), 16))[3];
@@ -261,7 +259,7 @@ namespace NorvoVia.Sdk.Util
             System.Text.StringBuilder sb = new System.Text.StringBuilder("");
             for (int k = 0; k < bitmap.Length; k++)
             {
-                int temp = (int)bitmap[k];
+                int temp = bitmap[k];
                 if (temp < 0)
                 {
                     // A byte value is 0..255 here, so this branch never runs and temp is used as

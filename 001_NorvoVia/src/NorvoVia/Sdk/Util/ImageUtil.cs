@@ -178,11 +178,10 @@ int width, int height)
                     graphics.Dispose();
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 // Errors are swallowed, so the caller gets either null or the bitmap built before
                 // the failure.
-                e.ToString();
             }
             return bitmap;
         }

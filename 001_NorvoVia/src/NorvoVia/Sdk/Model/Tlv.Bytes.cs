@@ -1,8 +1,3 @@
-using System.Text;
-
-using NorvoVia.Sdk.Util;
-using Newtonsoft.Json.Linq;
-
 namespace NorvoVia.Sdk.Model
 {
     public partial class Tlv
