@@ -109,7 +109,7 @@ namespace Tests
             find<TextBox>(config, "txtPasswordManager").Text = "654321";
             config.SaveConfig();
             config.Dispose();
-            Assert.Equal("654321", FormStart.GetPasswordMananger());
+            Assert.Equal("654321", FormStart.GetPasswordManager());
             Assert.Equal("123456", find<TextBox>(new FormConfig(), "txtPassword").Text);
             Assert.Equal(DialogResult.OK, start());
             Assert.Equal("13800000001", PosPCaller.mUser.getLogin());
@@ -199,7 +199,7 @@ namespace Tests
             pumpUntil(() => btnReturn.Enabled);
 
             long printed = spoolLength();
-            find<TextBox>(bill, "txtPass").Text = FormStart.GetPasswordMananger();
+            find<TextBox>(bill, "txtPass").Text = FormStart.GetPasswordManager();
             btnReturn.PerformClick();
             pumpUntil(() => popup.IsDisposed && spoolLength() > printed);
             Assert.Equal(3, mDialogs.Count);

@@ -90,12 +90,12 @@ namespace FenraDex
             btnPay.Enabled = true;
             if (command == RemoteCaller.TRANS_ID_GET_TRANSACTION_LIST)
             {
-                if (success == 0)
+                if (success == PosPCaller.SUCCESS)
                     ShowBills(JObject.Parse(response));
                 return;
             }
             Transaction t = null;
-            if (success == 0)
+            if (success == PosPCaller.SUCCESS)
             {
                 List<Tlv> tlvs = TlvUtil.getTlvList(response);
                 t = Transaction.getBaseTransaction(Program.mNorvoViaCaller.mTransType, tlvs);

@@ -72,8 +72,8 @@ namespace FenraDex
     {
         Program.CloseWaitingDialog();
 
-        // A success value of 0 ends the dialog with OK; any other value is a failure.
-        if (success == 0)
+        // SUCCESS ends the dialog with OK; any other value is a failure.
+        if (success == PosPCaller.SUCCESS)
         {
             DialogResult = DialogResult.OK;
             Close();
@@ -118,7 +118,7 @@ namespace FenraDex
         /// 读取管理密码
         /// </summary>
         /// <returns></returns>
-        public static string GetPasswordMananger()
+        public static string GetPasswordManager()
         {
             string passwordManager = Program.ReadConfig(Const.PasswordManager, "");
             // With nothing stored (App.config ships the default), no password matches; otherwise

@@ -58,7 +58,7 @@ namespace FenraDex
       }
       catch (Exception ex)
       {
-        Program.showToast(ex.ToString(), (IWin32Window) null);
+        Program.showToast(ex.ToString(), null);
       }
       // Routes UI-thread exceptions to the ThreadException handler instead of ending the process.
       Application.SetUnhandledExceptionMode(UnhandledExceptionMode.CatchException);
@@ -73,24 +73,24 @@ namespace FenraDex
       {
         formStart.Dispose();
         Program.MainWindow = new FormMain();
-        Application.Run((Form) Program.MainWindow);
+        Application.Run(Program.MainWindow);
       }
       else
       {
         formStart.Dispose();
         FormConfig formConfig = new FormConfig();
-        Application.Run((Form) formConfig);
+        Application.Run(formConfig);
       }
     }
 
     private static void Application_ThreadException(object sender, ThreadExceptionEventArgs e)
     {
-      Program.showToast("遇到未处理的错误，请联系技术支持！" + Environment.NewLine + e.Exception.Message, (IWin32Window) null);
+      Program.showToast("遇到未处理的错误，请联系技术支持！" + Environment.NewLine + e.Exception.Message, null);
     }
 
     private static void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
     {
-      Program.showToast("遇到未处理的错误，请联系技术支持！" + Environment.NewLine + (e.ExceptionObject as Exception).Message, (IWin32Window) null);
+      Program.showToast("遇到未处理的错误，请联系技术支持！" + Environment.NewLine + (e.ExceptionObject as Exception).Message, null);
     }
 
     private static void InitializeApp()
@@ -104,44 +104,43 @@ namespace FenraDex
           Program.strDefaultValue = "0";
           Program.mStringGaZhang = "交班扎帐";
         }
-        Program.mSettleStartTime = Program.ReadConfig("SetleStart", "0");
+        Program.mSettleStartTime = Program.ReadConfig(Const.SetleStart, "0");
         // A non-numeric stored value throws here. The catch below then skips every later step,
         // leaving the caller and printer unset.
-        Program.mSettleSerial = Convert.ToInt32(Program.ReadConfig("SetleSerial", "0"));
+        Program.mSettleSerial = Convert.ToInt32(Program.ReadConfig(Const.SetleSerial, "0"));
         // A serial of 0 (key missing or stored as "0") means no shift is open. The current time is
         // stamped and serial 1 is started, and both are saved so later launches resume them.
         if (Program.mSettleSerial == 0)
         {
-          Program.mSettleStartTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+          Program.mSettleStartTime = DateTime.Now.ToString(Program.formatDateTime);
           Program.mSettleSerial = 1;
-          Program.WriteConfig("SetleSerial", "1");
-          Program.WriteConfig("SetleStart", Program.mSettleStartTime);
+          Program.WriteConfig(Const.SetleSerial, "1");
+          Program.WriteConfig(Const.SetleStart, Program.mSettleStartTime);
         }
         
         Program.mVersion = FileVersionInfo.GetVersionInfo(Assembly.GetEntryAssembly().Location).ProductVersion;
-        Program.mMoneyInput = Convert.ToInt32(Program.ReadConfig("MoneyInput", Program.strDefaultValue));
-        if (!Program.isVersionLordeto && Program.ReadConfig("AutoUpdate", Program.strDefaultValue) == "1")
+        Program.mMoneyInput = Convert.ToInt32(Program.ReadConfig(Const.MoneyInput, Program.strDefaultValue));
+        if (!Program.isVersionLordeto && Program.ReadConfig(Const.AutoUpdate, Program.strDefaultValue) == "1")
           Updater.CheckUpdateStatus("SolveLiaWin", false);
-        string domain = "http://" + Program.ReadConfig("WebServerIp", "") + ":" + Program.ReadConfig("WebServerPort", "") + "/" + Program.ReadConfig("WebServerUrl", "");
-        Program.mNorvoViaCaller = new RemoteCaller(domain, Program.ReadConfig("WebCode", ""), Program.ReadConfig("WebVersion", ""), Program.ReadConfig("PosPHost", ""), Convert.ToInt32(Program.ReadConfig("PosPPort", "0")), Program.mUserSource);
+        string domain = "http://" + Program.ReadConfig(Const.WebServerIp, "") + ":" + Program.ReadConfig(Const.WebServerPort, "") + "/" + Program.ReadConfig(Const.WebServerUrl, "");
+        Program.mNorvoViaCaller = new RemoteCaller(domain, Program.ReadConfig(Const.WebCode, ""), Program.ReadConfig(Const.WebVersion, ""), Program.ReadConfig(Const.PosPHost, ""), Convert.ToInt32(Program.ReadConfig(Const.PosPPort, "0")), Program.mUserSource);
         string printer = Program.GetPrinter();
         // The printer is only set up when one resolves and PrintBillCount is not "0". Otherwise
         // mPrinter stays null.
-        if (!string.IsNullOrEmpty(printer) && Program.ReadConfig("PrintBillCount", "1") != "0")
+        if (!string.IsNullOrEmpty(printer) && Program.ReadConfig(Const.PrintBillCount, "1") != "0")
         {
-          Bitmap bitmap = new Bitmap((Image) Resources.logo_print);
+          Bitmap bitmap = new Bitmap(Resources.logo_print);
           PrinterSystem printerSystem = new PrinterSystem(printer);
-          printerSystem.printBillCount = Convert.ToInt32(Program.ReadConfig("PrintBillCount", "1"));
+          printerSystem.printBillCount = Convert.ToInt32(Program.ReadConfig(Const.PrintBillCount, "1"));
           printerSystem.mBoolPrintLogo = !Program.isVersionLordeto;
-          printerSystem.mBoolPrintImage = Program.ReadConfig("PrintImage", "1") == "1";
+          printerSystem.mBoolPrintImage = Program.ReadConfig(Const.PrintImage, "1") == "1";
           printerSystem.mBmpLogo = bitmap;
-          Program.mPrinter = (SolveLia.PrinterAbstract) printerSystem;
+          Program.mPrinter = printerSystem;
         }
-        int num = Program.ReadConfig("ShowFloating", Program.strDefaultValue) == "1" ? 1 : 0;
       }
       catch (Exception ex)
       {
-        Program.showToast(ex.ToString(), (IWin32Window) null);
+        Program.showToast(ex.ToString(), null);
       }
     }
 
@@ -204,7 +203,7 @@ namespace FenraDex
 
     public static string GetPrinter()
     {
-      string printerName = Program.ReadConfig("PrinterName", "");
+      string printerName = Program.ReadConfig(Const.PrinterName, "");
       List<string> printerList = PrinterSystemHelper.GetPrinterList();
       // With no PrinterName set and at least one printer installed, the system default printer is
       // used. A configured name is returned only while that printer is still installed; otherwise
@@ -221,7 +220,7 @@ namespace FenraDex
 
     public static void showToast(string s, IWin32Window owner)
     {
-        IWin32Window owner1 = owner == null ? (IWin32Window)Program.MainWindow : owner;
+        IWin32Window owner1 = owner == null ? Program.MainWindow : owner;
         if (owner1 != null)
             MessageBox.Show(owner1, s, "提示", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
         else
@@ -230,7 +229,7 @@ namespace FenraDex
 
     public static void RestartApplication()
     {
-      Program.showToast("重新启动程序！", (IWin32Window) null);
+      Program.showToast("重新启动程序！", null);
       Application.Exit();
       // 先释放单实例事件，新进程才不会把自己当作第二个实例
       Program.ProgramStarted?.Close();
@@ -267,12 +266,12 @@ namespace FenraDex
     public static void ShowControlResult(int success, string strResult, Transaction t, Form window = null)
     {
       FormPopup formPopup = new FormPopup();
-      // 0 shows the receipt, and any other value shows the result text. Both paths need
+      // SUCCESS shows the receipt, and any other value shows the result text. Both paths need
       // mNorvoViaCaller and MainWindow to be set.
-      if (success == 0)
-        formPopup.ShowModel((System.Windows.Forms.Control) new ControlBill(Program.mNorvoViaCaller.mTransType, t), true);
+      if (success == PosPCaller.SUCCESS)
+        formPopup.ShowModel(new ControlBill(Program.mNorvoViaCaller.mTransType, t), true);
       else
-        formPopup.ShowModel((System.Windows.Forms.Control) new ControlResult(strResult, Program.mNorvoViaCaller.mTransType), true);
+        formPopup.ShowModel(new ControlResult(strResult, Program.mNorvoViaCaller.mTransType), true);
       if (window != null && window != Program.MainWindow)
         window.Close();
       Program.MainWindow.Hide();

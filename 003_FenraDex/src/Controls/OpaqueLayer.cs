@@ -30,7 +30,7 @@ namespace FenraDex.Controls
         //定义PictureBox对象变量
         private static PictureBox pictureBox_Loading;
         //定义label对象变量
-        private static Label label1;
+        private static Label labelInfo;
         //定义mUpdateOpaqueLayer变量
         private static OpaqueLayer m_OpaqueLayer;
 
@@ -77,33 +77,33 @@ namespace FenraDex.Controls
                 //添加控件对象
                 this.Controls.Add(pictureBox_Loading);
                 //实例化label对象变量
-                label1 = new Label();
+                labelInfo = new Label();
                 //取消锚定
-                label1.Anchor = AnchorStyles.None;
+                labelInfo.Anchor = AnchorStyles.None;
                 //自动调整控件大小
-                label1.AutoSize = true;
+                labelInfo.AutoSize = true;
                 //设定字体样式
-                label1.Font = new System.Drawing.Font("宋体", 15F);
+                labelInfo.Font = new System.Drawing.Font("宋体", 15F);
                 //取得名称
-                label1.Name = "label1";
+                labelInfo.Name = "labelInfo";
                 //设定对象变量显示的文字
-                label1.Text = ("加载中，请稍候... ...");
+                labelInfo.Text = ("加载中，请稍候... ...");
                 //指定控件显示文本的颜色
-                label1.ForeColor = Color.DodgerBlue;
+                labelInfo.ForeColor = Color.DodgerBlue;
                 //指定控件显示文字的对齐方式
-                label1.TextAlign = ContentAlignment.MiddleCenter;
+                labelInfo.TextAlign = ContentAlignment.MiddleCenter;
                 //指定控件的位置
-                label1.Location = new System.Drawing.Point(Location.X - Width / 2 - label1.Width / 2, pictureBox_Loading.Location.Y + pictureBox_Loading.Height + 10);
+                labelInfo.Location = new System.Drawing.Point(Location.X - Width / 2 - labelInfo.Width / 2, pictureBox_Loading.Location.Y + pictureBox_Loading.Height + 10);
                 //指定控件的可见性
-                label1.Visible = true;
+                labelInfo.Visible = true;
                 //指定控件背景色
-                label1.BackColor = System.Drawing.Color.LightBlue;
+                labelInfo.BackColor = System.Drawing.Color.LightBlue;
                 //指定控件边框风格
-                label1.BorderStyle = BorderStyle.FixedSingle;
+                labelInfo.BorderStyle = BorderStyle.FixedSingle;
                 //指定显示文本周围的空白值
-                label1.Padding = new Padding(4);
+                labelInfo.Padding = new Padding(4);
                 //添加对象到控件
-                this.Controls.Add(label1);
+                this.Controls.Add(labelInfo);
             }
         }
         #endregion
@@ -133,9 +133,9 @@ namespace FenraDex.Controls
                     //指定加载图形可见
                     pictureBox_Loading.Visible = IsShowLoadingImage;
                     //指定提示文字的内容
-                    label1.Text = info;
+                    labelInfo.Text = info;
                     //指定文字提示框的左右位置
-                    label1.Location = new System.Drawing.Point(-(label1.Width / 2), label1.Location.Y);
+                    labelInfo.Location = new System.Drawing.Point(-(labelInfo.Width / 2), labelInfo.Location.Y);
                 }
                 //设置遮罩项填充的范围
                 m_OpaqueLayer.Dock = System.Windows.Forms.DockStyle.Fill;

@@ -23,7 +23,7 @@ namespace FenraDex.TransControl
         {
             this.InitializeComponent();
 
-            isPasswordManagerEnabled = Program.ReadConfig("PasswordManagerEnabled", "1") == "1";
+            isPasswordManagerEnabled = Program.ReadConfig(Const.PasswordManagerEnabled, "1") == "1";
             ShowSkin();
         }
 
@@ -31,10 +31,10 @@ namespace FenraDex.TransControl
         {
             this.InitializeComponent();
 
-            isPasswordManagerEnabled = Program.ReadConfig("PasswordManagerEnabled", "1") == "1";
+            isPasswordManagerEnabled = Program.ReadConfig(Const.PasswordManagerEnabled, "1") == "1";
             ShowSkin();
             
-            btnReturn.Text = "关 闭 (&G)";
+            btnReturn.Text = Const.ButtonClose;
             mTrans = trans;
             mTransType = t;
             isForCancel = false;
@@ -52,7 +52,7 @@ namespace FenraDex.TransControl
             : base()
         {
             this.InitializeComponent();
-            isPasswordManagerEnabled = Program.ReadConfig("PasswordManagerEnabled", "1") == "1";
+            isPasswordManagerEnabled = Program.ReadConfig(Const.PasswordManagerEnabled, "1") == "1";
             ShowSkin();
    
             isForCancel = forCancel;
@@ -87,7 +87,7 @@ namespace FenraDex.TransControl
 
             // The check applies only when PasswordManagerEnabled is "1", and a missing setting
             // counts as "1".
-            if (isPasswordManagerEnabled && (txtPass.Text != FormStart.GetPasswordMananger()))
+            if (isPasswordManagerEnabled && (txtPass.Text != FormStart.GetPasswordManager()))
             {
                 Program.showToast("请先输入正确的主管密码！", this.ParentForm);
                 return;
@@ -119,9 +119,9 @@ namespace FenraDex.TransControl
             }
 
            
-            ((PosPCaller)Program.mNorvoViaCaller).setTransType(3);
+            Program.mNorvoViaCaller.setTransType(TransType.PAY_ALL_CANCEL);
             Program.ShowWaitingDialog(this, "撤销中....", true, 125);
-            ((PosPCaller)Program.mNorvoViaCaller).cancelDeal(this, oldAmount, oldVoucherNo, oldReferenceNo, oldTransCode, oldOrderNo, cardno, couponNo);
+            Program.mNorvoViaCaller.cancelDeal(this, oldAmount, oldVoucherNo, oldReferenceNo, oldTransCode, oldOrderNo, cardno, couponNo);
         }
 
         public void onNorvoViaResponse(int command, int success, String response)
@@ -129,15 +129,15 @@ namespace FenraDex.TransControl
             // The waiting dialog is closed for every reply, including failures.
             Program.CloseWaitingDialog();
 
-            if (success == 0)
+            if (success == PosPCaller.SUCCESS)
             {
-                // Command 100010 builds and prints the cancellation slip. Every other successful
+                // TRANS_ID_CANCEL_DEAL builds and prints the cancellation slip. Every other successful
                 // command is parsed as the JSON transaction record.
-                if (command == 100010)
+                if (command == PosPCaller.TRANS_ID_CANCEL_DEAL)
                 {
                     
                     List<Tlv> tlvs = TlvUtil.getTlvList(response);
-                    Transaction trans = Transaction.getBaseTransaction(PosPCaller.getTransTypeById(3), tlvs);
+                    Transaction trans = Transaction.getBaseTransaction(PosPCaller.getTransTypeById(TransType.PAY_ALL_CANCEL), tlvs);
                     // The slip takes its original trace, reference, code, order and date from
                     // mTrans, so mTrans must still hold the record being cancelled when this reply
                     // arrives.
@@ -263,7 +263,7 @@ namespace FenraDex.TransControl
 
             if (isForCancel) {
 
-                btnReturn.Text = "撤 销 (&C)";
+                btnReturn.Text = Const.ButtonCancel;
                 if (isPasswordManagerEnabled)
                 {
                     labelManager.Visible = true;
