@@ -13,7 +13,7 @@ using System.Windows.Controls.Primitives;
 namespace SolveLia
 {
     /// <summary>
-    /// Interaction logic for SettleDetailsWindow.xaml
+    /// Interaction logic for OrderDetailsWindow.xaml
     /// </summary>
     public partial class OrderDetailsWindow : Window, NorvoViaListener
     {

@@ -13,7 +13,7 @@ using System.IO;
 namespace SolveLia
 {
     /// <summary>
-    /// Interaction logic for OrderDetailsWindow.xaml
+    /// Interaction logic for SettleDetailsWindow.xaml
     /// </summary>
     public partial class SettleDetailsWindow : Window, NorvoViaListener
     {
