@@ -13,7 +13,7 @@ namespace SolveLia
         /// <summary>
         /// Referenced by the XAML Click attribute; rename both together.
         /// </summary>
-        private void Button_Click_1(object sender, RoutedEventArgs e)
+        private void btnClose_Click(object sender, RoutedEventArgs e)
         {
             this.Close();
         }

@@ -123,7 +123,7 @@ namespace SolveLia
 
          public static NotifyIcon trayIcon;
 
-         private System.Windows.Forms.ContextMenu notifyiconMnu;
+         private System.Windows.Forms.ContextMenu notifyIconMenu;
 
          public App()
         {
@@ -153,21 +153,21 @@ namespace SolveLia
                 // is started now at serial 1 and both values are saved. Non-numeric text makes
                 // Convert.ToInt32 throw, which skips the rest of setup and lands in the catch
                 // below.
-                mSettleStartTime = ReadConfig(SolveLia.Const.SetleStart,"0");
-                mSettleSerial  = Convert.ToInt32( ReadConfig(SolveLia.Const.SetleSerial,"0"));
+                mSettleStartTime = ReadConfig(Const.SetleStart,"0");
+                mSettleSerial  = Convert.ToInt32( ReadConfig(Const.SetleSerial,"0"));
                 if (mSettleSerial == 0)
                 {
                     mSettleStartTime = DateTime.Now.ToString(formatDateTime);
                     mSettleSerial = 1;
-                    WriteConfig(SolveLia.Const.SetleSerial, "1");
-                    WriteConfig(SolveLia.Const.SetleStart, mSettleStartTime);
+                    WriteConfig(Const.SetleSerial, "1");
+                    WriteConfig(Const.SetleStart, mSettleStartTime);
                 }
 
                 mVersion = FileVersionInfo.GetVersionInfo(Assembly.GetEntryAssembly().Location).ProductVersion;
 
                 // The update check runs only in the standard build and when AutoUpdate is on. Its
                 // default follows strDefaultValue.
-                if (!isVersionLordeto && ReadConfig(SolveLia.Const.AutoUpdate, strDefaultValue) == "1")
+                if (!isVersionLordeto && ReadConfig(Const.AutoUpdate, strDefaultValue) == "1")
                 {
                     NorvoViaUpdater.Updater.CheckUpdateStatus("SolveLiaWin", false);
                 }
@@ -180,28 +180,28 @@ namespace SolveLia
                       + ReadConfig(Const.WebServerUrl, "");
 
                 // The POS port defaults to 0 when unset.
-                mNorvoViaCaller =new RemoteCaller(serverUrl, ReadConfig(SolveLia.Const.WebCode, ""), ReadConfig(SolveLia.Const.WebVersion, ""),
-                 ReadConfig(SolveLia.Const.PosPHost, ""), Convert.ToInt32(ReadConfig(SolveLia.Const.PosPPort,"0")),mUserSource);
+                mNorvoViaCaller =new RemoteCaller(serverUrl, ReadConfig(Const.WebCode, ""), ReadConfig(Const.WebVersion, ""),
+                 ReadConfig(Const.PosPHost, ""), Convert.ToInt32(ReadConfig(Const.PosPPort,"0")),mUserSource);
 
                 string printerName = GetPrinter();
                 // A printer is set up only if one is found and PrintBillCount is not "0".
                 // Otherwise mPrinter stays null, and users of it must allow for that.
-                if (!String.IsNullOrEmpty(printerName) && ReadConfig(SolveLia.Const.PrintBillCount,"1") != "0") {
+                if (!String.IsNullOrEmpty(printerName) && ReadConfig(Const.PrintBillCount,"1") != "0") {
 
-                    BitmapImage imageLogo = new BitmapImage(new Uri("pack://application:,,,/Skin/Icon/logo_print.png", UriKind.RelativeOrAbsolute));
-                    Bitmap image = NorvoVia.Sdk.Util.ImageUtilWpf.BitmapImage2Bitmap(imageLogo);
+                    BitmapImage imageLogo = new BitmapImage(new Uri(iconPath + "logo_print.png", UriKind.RelativeOrAbsolute));
+                    Bitmap image = ImageUtilWpf.BitmapImage2Bitmap(imageLogo);
                     
                     PrinterSystem printer = new PrinterSystem(printerName);
-                    printer.printBillCount = Convert.ToInt32(ReadConfig(SolveLia.Const.PrintBillCount, "1"));
+                    printer.printBillCount = Convert.ToInt32(ReadConfig(Const.PrintBillCount, "1"));
                     // The logo is printed only in the standard build.
                     printer.mBoolPrintLogo = !isVersionLordeto;
-                    printer.mBoolPrintImage = ReadConfig(SolveLia.Const.PrintImage, "1") == "1";
+                    printer.mBoolPrintImage = ReadConfig(Const.PrintImage, "1") == "1";
                     printer.mBmpLogo = image;
                     mPrinter = printer;
 
                 }
 
-                if (ReadConfig(SolveLia.Const.ShowFloating, strDefaultValue) == "1"){
+                if (ReadConfig(Const.ShowFloating, strDefaultValue) == "1"){
                     // Created here but shown only after sign-in, in ShowMainWindow.
                     floatingWindow = new FloatingWindow();
                 }
@@ -225,7 +225,7 @@ namespace SolveLia
         /// <param name="e"></param>
         private void ApplicationExit(object sender, ExitEventArgs e)
         {
-            RemovetrayIcon();
+            RemoveTrayIcon();
             base.OnExit(e);
         }
 
@@ -238,9 +238,9 @@ namespace SolveLia
         {
             try {
            
-                RemovetrayIcon();
+                RemoveTrayIcon();
                 //初始化配置项
-                mIntLoginType = Convert.ToInt32(ReadConfig(SolveLia.Const.LoginType, "-1"));
+                mIntLoginType = Convert.ToInt32(ReadConfig(Const.LoginType, "-1"));
 
           
                 // LoginType 0 signs in with a user account and 1 with a fixed merchant and
@@ -310,11 +310,11 @@ namespace SolveLia
         }
 
 
-        public static String GetPasswordMananger()
+        public static String GetPasswordManager()
         {
             // An empty setting (App.config ships the default) matches no password. Otherwise the
             // stored text is decrypted.
-            string strPwd = ReadConfig(SolveLia.Const.PasswordManager, "");
+            string strPwd = ReadConfig(Const.PasswordManager, "");
             if (String.IsNullOrEmpty(strPwd))
             {
                 strPwd = null;
@@ -371,7 +371,7 @@ namespace SolveLia
             if (floatingWindow != null){
                 floatingWindow.Show();
             }
-            (App.Current as App).Initializenotifyicon();
+            (App.Current as App).InitializeNotifyIcon();
             mainWindow.Show();
         }
 
@@ -379,7 +379,7 @@ namespace SolveLia
         {
             // Creates the main window if none exists; otherwise toggles its visibility. The tick
             // on tray item 4 then follows the result, which relies on the item order built in
-            // Initializenotifyicon.
+            // InitializeNotifyIcon.
             if (App.Current.MainWindow == null)
             {
                 MainWindow mainWindow = new MainWindow();
@@ -398,10 +398,10 @@ namespace SolveLia
 
         public void onNorvoViaResponse(int command, int success, String response)
         {
-            // A success of 0 means signed in. A failure containing TraceNoExisted signs in again
+            // SUCCESS means signed in. A failure containing TraceNoExisted signs in again
             // instead of reporting. Any other failure returns to the start window and shows the
             // server's text.
-            if (success == 0)
+            if (success == PosPCaller.SUCCESS)
             {
                 ShowMainWindow();
             }else{
@@ -417,7 +417,7 @@ namespace SolveLia
 
         public static string GetPrinter()
         {
-            string strPrinterName = ReadConfig(SolveLia.Const.PrinterName, "");
+            string strPrinterName = ReadConfig(Const.PrinterName, "");
             List<string> deviceName = PrinterSystemHelper.GetPrinterList();
 
             // An empty PrinterName uses the system default printer, but only if at least one
@@ -518,7 +518,7 @@ namespace SolveLia
             }
             // The title comes from the caller's current mTransType, not from t. The dialogs are
             // modal, so the main window is hidden only after the dialog closes.
-            if (success == 0)
+            if (success == PosPCaller.SUCCESS)
             {
                ShowWindow(new BillDetailsWindow(App.mNorvoViaCaller.mTransType, t));
             }else{
@@ -542,7 +542,6 @@ namespace SolveLia
             // Every read reopens User.config from disk, so values saved by WriteConfig are seen at
             // once. A missing or empty user value falls back to App.config and then to
             // defaultValue, so an empty string never counts as a stored value.
-            GetUserConfiguration();
             AppSettingsSection appSettings = GetUserConfiguration().AppSettings;
             String result = "";
             if ((appSettings.Settings[key] != null))
@@ -630,7 +629,7 @@ namespace SolveLia
         /// <summary>
         /// 初始化托盘菜单
         /// </summary>
-        private void Initializenotifyicon()
+        private void InitializeNotifyIcon()
         {
 
             System.Reflection.Assembly myAssembly = System.Reflection.Assembly.GetExecutingAssembly();
@@ -651,7 +650,7 @@ namespace SolveLia
             MenuItem[] items = new MenuItem[7];
             items[0] = new MenuItem();
             items[0].Text = "始终置顶";
-            items[0].Click += new EventHandler(TrayMenuTopAllmost);
+            items[0].Click += new EventHandler(TrayMenuTopmost);
             items[0].Checked = true;
             // The floating window exists only when ShowFloating is "1", so otherwise the topmost
             // item is unticked and disabled.
@@ -680,16 +679,16 @@ namespace SolveLia
             items[6].Text = "退出";
             items[6].Click += new EventHandler(TrayMenuExit);
             items[6].DefaultItem = true;
-            notifyiconMnu = new ContextMenu(items);
+            notifyIconMenu = new ContextMenu(items);
             if (floatingWindow != null)
-                notifyiconMnu.MenuItems.Add("显示悬浮窗", new EventHandler(TrayMenuShowFloatingWindow));
-            trayIcon.ContextMenu = notifyiconMnu;
+                notifyIconMenu.MenuItems.Add("显示悬浮窗", new EventHandler(TrayMenuShowFloatingWindow));
+            trayIcon.ContextMenu = notifyIconMenu;
         }
 
         /// <summary>
         /// 移除托盘菜单
         /// </summary>
-        private static void RemovetrayIcon()
+        private static void RemoveTrayIcon()
         {
             if (trayIcon != null)
             {
@@ -705,7 +704,7 @@ namespace SolveLia
             floatingWindow.Activate();
         }
 
-        private void TrayMenuTopAllmost(object sender, EventArgs e)
+        private void TrayMenuTopmost(object sender, EventArgs e)
         {
             try
             {

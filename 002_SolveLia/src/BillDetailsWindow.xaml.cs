@@ -36,7 +36,7 @@ namespace SolveLia
         {
             InitializeComponent();
 
-            isPasswordManagerEnabled = "1".Equals(App.ReadConfig("PasswordManagerEnabled", "1"));
+            isPasswordManagerEnabled = "1".Equals(App.ReadConfig(Const.PasswordManagerEnabled, "1"));
 
             ShowSkin();
         }
@@ -49,7 +49,7 @@ namespace SolveLia
         public BillDetailsWindow(TransType t, Transaction trans)
             : this()
         {
-            btnReturn.Content = "关 闭 (_G)";
+            btnReturn.Content = Const.ButtonClose;
 
             this.mTrans = trans;
             this.mTransType = t;
@@ -78,7 +78,7 @@ namespace SolveLia
             // detail reply and calls ShowData.
             App.mNorvoViaCaller.getTransAndCouponInfo(this, rowId);
 
-            btnCancel.Content = "撤 销 (_C)";
+            btnCancel.Content = Const.ButtonCancel;
             isForCancel = forCancel;
         }
 
@@ -86,7 +86,7 @@ namespace SolveLia
         {
             //重设窗口位置
             App.SetFormPosition(this);
-            pannelCancel.Visibility = isForCancel ? Visibility.Visible : Visibility.Collapsed;
+            panelCancel.Visibility = isForCancel ? Visibility.Visible : Visibility.Collapsed;
             btnReturn.Visibility = isForCancel ? Visibility.Collapsed : Visibility.Visible;
 
             //打印按钮
@@ -124,7 +124,7 @@ namespace SolveLia
 
             if (isPasswordManagerEnabled)
             {
-                if (!txtPass.Password.Equals(App.GetPasswordMananger()))
+                if (!txtPass.Password.Equals(App.GetPasswordManager()))
                 {
                     App.showToast("请先输入正确的主管密码！");
                     return;
@@ -159,9 +159,8 @@ namespace SolveLia
                 batchno = this.mTrans.getPayBill();
             }
 
-            // Type id 3 matches the getTransTypeById(3) used to build the void receipt in
-            // onNorvoViaResponse.
-            App.mNorvoViaCaller.setTransType(3);
+            // The same type builds the void receipt in onNorvoViaResponse.
+            App.mNorvoViaCaller.setTransType(TransType.PAY_ALL_CANCEL);
             App.ShowWaitingDialog(gridBusy, busyCtrl, "撤销中....");
             App.mNorvoViaCaller.cancelDeal(this, amount, traceno, referno, transcode, batchno, cardno, couponno);
         }
@@ -188,7 +187,7 @@ namespace SolveLia
                 // exists.
                 if (!string.IsNullOrEmpty(mTrans.getOrigRefNo()))
                 {
-                    pannelOrig.Visibility = Visibility.Visible;
+                    panelOrig.Visibility = Visibility.Visible;
                     lblOrigRefer.Content = mTrans.getOrigRefNo();
                     lblOrigTrace.Content = mTrans.getOrigTraceNumber();
                     lblOrigDate.Content = mTrans.getOrigDate();
@@ -210,14 +209,14 @@ namespace SolveLia
 
                 if (this.mTrans.getRefundAmount() > 0)
                 {
-                    pannelRefundAmount.Visibility = Visibility.Visible;
+                    panelRefundAmount.Visibility = Visibility.Visible;
 					lblRefundAmount.Content = this.mTrans.getTransMoneyString(this.mTrans.getRefundAmount());
                 }
                 // Discount and paid amount are shown only when a coupon amount is positive.
                 if (this.mTrans.getCouponAmount() > 0)
                 {
-                    pannelDiscount.Visibility = Visibility.Visible;
-                    pannelRealAmount.Visibility = Visibility.Visible;
+                    panelDiscount.Visibility = Visibility.Visible;
+                    panelRealAmount.Visibility = Visibility.Visible;
 					lblDiscount.Content = this.mTrans.getTransMoneyString(this.mTrans.getCouponAmount());
 					lblRealAmount.Content = this.mTrans.getTransMoneyString(this.mTrans.getRealAmount());
                 }
@@ -225,22 +224,22 @@ namespace SolveLia
                 //以下信息可以为空
                 if (!string.IsNullOrEmpty(mTrans.getPayBill()))
                 {
-                    pannelBill.Visibility = Visibility.Visible;
+                    panelBill.Visibility = Visibility.Visible;
 					lblBill.Content = this.mTrans.getPayBill();
                 }
 				if (!string.IsNullOrEmpty(this.mTrans.getCouponNo()))
                 {
-                    pannelCouponNo.Visibility = Visibility.Visible;
+                    panelCouponNo.Visibility = Visibility.Visible;
 					lblCouponNo.Content = this.mTrans.getCouponNo();
                 }
 				if (!string.IsNullOrEmpty(this.mTrans.getCouponName()))
                 {
-                    pannelCouponName.Visibility = Visibility.Visible;
+                    panelCouponName.Visibility = Visibility.Visible;
 					lblCouponName.Content = this.mTrans.getCouponName();
                 }
 				if (!string.IsNullOrEmpty(this.mTrans.getCardNo()))
                 {
-                    pannelCard.Visibility = Visibility.Visible;
+                    panelCard.Visibility = Visibility.Visible;
 					lblCard.Content = this.mTrans.getCardNo();
                 }
 
@@ -254,17 +253,17 @@ namespace SolveLia
             App.CloseWaitingDialog();
 
             // Zero means success. Otherwise the response text itself is shown as the message.
-            if (success == 0)
+            if (success == PosPCaller.SUCCESS)
             {
-                // 100010 is the void reply. Any other successful command is handled as the JSON
+                // TRANS_ID_CANCEL_DEAL is the void reply. Any other successful command is handled as the JSON
                 // detail lookup started by the rowId constructor.
-                if (command == 100010)
+                if (command == PosPCaller.TRANS_ID_CANCEL_DEAL)
                 {
                     // The void receipt's own fields come from the TLV reply. The original trace,
                     // reference, type, order and date are copied from mTrans so the printout can
                     // reference the sale being voided.
                     List<Tlv> tlvList = TlvUtil.getTlvList(response);
-                    Transaction t = Transaction.getBaseTransaction(PosPCaller.getTransTypeById(3), tlvList);
+                    Transaction t = Transaction.getBaseTransaction(PosPCaller.getTransTypeById(TransType.PAY_ALL_CANCEL), tlvList);
                     t.setTransReal(this.mTrans.getTransName());
                     t.setOrigTraceNumber(this.mTrans.getTraceNo());
                     t.setOrigRefNo(this.mTrans.getReferNo());

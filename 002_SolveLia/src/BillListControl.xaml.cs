@@ -93,12 +93,12 @@ namespace SolveLia
             // ";". All other users query by the branch uuid.
             if (PosPCaller.mUser.getUserType() == 1 || PosPCaller.mUser.getUserType() == 9 || isForCancel)
             {
-                App.mNorvoViaCaller.getRealTimeTransAndCouponList((NorvoViaListener)this, "3",
+                App.mNorvoViaCaller.getRealTimeTransAndCouponList(this, "3",
                         PosPCaller.mUser.getPointId() + ";" + PosPCaller.mUser.getPosId(), start, end, currentPage, RECORD_COUNT_PER_PAGE);
                 return;
             }
             {
-                App.mNorvoViaCaller.getRealTimeTransAndCouponList((NorvoViaListener)this, "1",
+                App.mNorvoViaCaller.getRealTimeTransAndCouponList(this, "1",
                         PosPCaller.mUser.getWangdianUuid(), start, end, currentPage, RECORD_COUNT_PER_PAGE);
 
             }
@@ -171,7 +171,7 @@ namespace SolveLia
         public void onNorvoViaResponse(int command, int success, string response)
         {
             App.CloseWaitingDialog();
-            if (success == 0)
+            if (success == PosPCaller.SUCCESS)
             {
                 try
                 {
@@ -236,9 +236,8 @@ namespace SolveLia
                     }
                     this.btnSearch.IsEnabled = true;
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    ex.ToString();
                 }
             }
             else
@@ -284,9 +283,8 @@ namespace SolveLia
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                ex.ToString();
             }
             return true;
         }

@@ -56,7 +56,7 @@ namespace SolveLia
 
                 if (t != null)
                 {
-                    if (t.mBoolPermitted || (t.mIntId == 33 && App.isVersionLordeto))
+                    if (t.mBoolPermitted || (t.mIntId == TransType.PAY_SETTLE && App.isVersionLordeto))
                     {
                         AddTabItem(t,pos);
                         result = true;
@@ -88,17 +88,17 @@ namespace SolveLia
                      Margin = new Thickness(0, 0, 0, 0)
 
                 };
-             // Type 3 shows the bill list, 29 a search, and 33 the settlement list. Every other
-             // type gets money entry. In the custom build, 33 is labelled with the
+             // PAY_ALL_CANCEL shows the bill list, PAY_ALL_SEARCH a search, and PAY_SETTLE the
+             // settlement list. Every other type gets money entry. In the custom build, PAY_SETTLE is labelled with the
              // shift-settlement wording instead of its own name.
              switch (t.mIntId){
-                 case 3:
+                 case TransType.PAY_ALL_CANCEL:
                      newTab.Content = new BillListControl(true);
                      break;
-                 case 29:
+                 case TransType.PAY_ALL_SEARCH:
                      newTab.Content = new SearchControl(t, TitleHead[WindowType] + t.mStrName);
                      break;
-                 case 33:
+                 case TransType.PAY_SETTLE:
                      if (App.isVersionLordeto)
                      {
                          newTab.Header = App.mStringGaZhang + " (_" + pos.ToString() + ")";

@@ -38,9 +38,9 @@ namespace SolveLia
             InitializeComponent();
             // The login-password group is offered only when a user is signed in and the saved
             // login type is "0" (account login).
-            bool hasAcount = PosPCaller.mUser != null && App.ReadConfig("LoginType", "0") == "0";
-            groupPassword.Visibility = hasAcount ? Visibility.Visible : Visibility.Collapsed;
-            btnSavePassword.Visibility = hasAcount ? Visibility.Visible : Visibility.Collapsed;
+            bool hasAccount = PosPCaller.mUser != null && App.ReadConfig(Const.LoginType, "0") == "0";
+            groupPassword.Visibility = hasAccount ? Visibility.Visible : Visibility.Collapsed;
+            btnSavePassword.Visibility = hasAccount ? Visibility.Visible : Visibility.Collapsed;
             btnPrint.Visibility = App.mPrinter == null ? Visibility.Collapsed : Visibility.Visible;
             screenCapture.ScreenCaptured += OnScreenCaptured;
             screenCapture.ScreenCaptureCancelled += OnScreenCaptureCancelled;
@@ -101,12 +101,12 @@ namespace SolveLia
             txtMoney0.Visibility = Visibility.Visible;
             // Setting SelectedIndex raises comboLogin_SelectionChanged, which shows the matching
             // panel, so the panels follow the saved login type without further code.
-            comboLogin.SelectedIndex = Convert.ToInt32(App.ReadConfig("LoginType", App.strDefaultValue));
-            comboLoginAuto.SelectedIndex = Convert.ToInt32(App.ReadConfig("LoginAuto", "0"));
-            txtMerchId.Text = App.ReadConfig("DefaultMerchId", "");
-            txtTermId.Text = App.ReadConfig("DefaultTerminalId", "");
-            chkAutoStart.IsChecked = App.ReadConfig("AutoStartUp", "0") == "1";
-            string floating = App.ReadConfig("ShowFloating", App.strDefaultValue);
+            comboLogin.SelectedIndex = Convert.ToInt32(App.ReadConfig(Const.LoginType, App.strDefaultValue));
+            comboLoginAuto.SelectedIndex = Convert.ToInt32(App.ReadConfig(Const.LoginAuto, "0"));
+            txtMerchId.Text = App.ReadConfig(Const.DefaultMerchId, "");
+            txtTermId.Text = App.ReadConfig(Const.DefaultTerminalId, "");
+            chkAutoStart.IsChecked = App.ReadConfig(Const.AutoStartUp, "0") == "1";
+            string floating = App.ReadConfig(Const.ShowFloating, App.strDefaultValue);
             if (floating == "1")
             {
                 chkFloating.IsChecked = true;
@@ -117,43 +117,43 @@ namespace SolveLia
                 chkFloating.IsChecked = false;
                 groupFloatingKey.Visibility = Visibility.Collapsed;
             }
-            string OcrMoney = App.ReadConfig("OcrMoney", "0");
+            string OcrMoney = App.ReadConfig(Const.OcrMoney, "0");
             chkOcrMoney.IsChecked = OcrMoney == "1";
-            string Hotkey = App.ReadConfig("Hotkey", "1");
+            string Hotkey = App.ReadConfig(Const.Hotkey, "1");
             chkHotkey.IsChecked = Hotkey == "1";
-            string AutoUpdate = App.ReadConfig("AutoUpdate", App.strDefaultValue);
+            string AutoUpdate = App.ReadConfig(Const.AutoUpdate, App.strDefaultValue);
             chkUpdate.IsChecked = AutoUpdate == "1";
-            string PasswordManagerEnabled = App.ReadConfig("PasswordManagerEnabled", "1");
+            string PasswordManagerEnabled = App.ReadConfig(Const.PasswordManagerEnabled, "1");
             chkPasswordManager.IsChecked = PasswordManagerEnabled == "1";
-            comboScreen.SelectedIndex = Convert.ToInt32(App.ReadConfig("ScreenType", "0"));
-            txtLeft.Text = App.ReadConfig("ScreenLeft", "623");
-            txtTop.Text = App.ReadConfig("ScreenTop", "833");
-            txtWidth.Text = App.ReadConfig("ScreenWidth", "420");
-            txtHeight.Text = App.ReadConfig("ScreenHeight", "45");
+            comboScreen.SelectedIndex = Convert.ToInt32(App.ReadConfig(Const.ScreenType, "0"));
+            txtLeft.Text = App.ReadConfig(Const.ScreenLeft, "623");
+            txtTop.Text = App.ReadConfig(Const.ScreenTop, "833");
+            txtWidth.Text = App.ReadConfig(Const.ScreenWidth, "420");
+            txtHeight.Text = App.ReadConfig(Const.ScreenHeight, "45");
 
-            txtIpPosP.Text = App.ReadConfig("PosPHost", "0");
-            txtPortPosP.Text = App.ReadConfig("PosPPort", "0");
-            txtIpPosPBak.Text = App.ReadConfig("PosPHostBak", "0");
-            txtPortPosPBak.Text = App.ReadConfig("PosPPortBak", "0");
-            txtIpWeb.Text = App.ReadConfig("WebServerIp", "0");
-            txtPortWeb.Text = App.ReadConfig("WebServerPort", "0");
-            txtUrlWeb.Text = App.ReadConfig("WebServerUrl", "0");
+            txtIpPosP.Text = App.ReadConfig(Const.PosPHost, "0");
+            txtPortPosP.Text = App.ReadConfig(Const.PosPPort, "0");
+            txtIpPosPBak.Text = App.ReadConfig(Const.PosPHostBak, "0");
+            txtPortPosPBak.Text = App.ReadConfig(Const.PosPPortBak, "0");
+            txtIpWeb.Text = App.ReadConfig(Const.WebServerIp, "0");
+            txtPortWeb.Text = App.ReadConfig(Const.WebServerPort, "0");
+            txtUrlWeb.Text = App.ReadConfig(Const.WebServerUrl, "0");
 
             var printerList = PrinterSystemHelper.GetPrinterList();
-            var defPinterName = App.GetPrinter();
+            var defPrinterName = App.GetPrinter();
             comboPrinter.Items.Clear();
             // The saved printer is selected only on an exact name match; if it is no longer
             // installed the combo stays unselected.
             for (int i = 0; i < printerList.Count; i++)
             {
                 comboPrinter.Items.Add(printerList[i]);
-                if (defPinterName == printerList[i])
+                if (defPrinterName == printerList[i])
                 {
                     comboPrinter.SelectedIndex = i;
                 }
             }
-            comboPrintType.SelectedIndex = Convert.ToInt32(App.ReadConfig("PrintBillCount", "1"));
-            comboPrintImage.SelectedIndex = Convert.ToInt32(App.ReadConfig("PrintImage", "1"));
+            comboPrintType.SelectedIndex = Convert.ToInt32(App.ReadConfig(Const.PrintBillCount, "1"));
+            comboPrintImage.SelectedIndex = Convert.ToInt32(App.ReadConfig(Const.PrintImage, "1"));
             SetHotKey(comboTxtMoney, "HotKeyTxtMoney", "F2");
             SetHotKey(comboBillList, "HotKeyBillList", "F3");
             SetHotKey(comboBillSearch, "HotKeyBillSearch", "F4");
@@ -221,18 +221,18 @@ namespace SolveLia
                 }
                 else
                 {
-                    App.WriteConfig("DefaultMerchId", txtMerchId.Text);
-                    App.WriteConfig("DefaultTerminalId", txtTermId.Text);
+                    App.WriteConfig(Const.DefaultMerchId, txtMerchId.Text);
+                    App.WriteConfig(Const.DefaultTerminalId, txtTermId.Text);
                 }
             }
-            App.WriteConfig("LoginType", comboLogin.SelectedIndex.ToString());
-            App.WriteConfig("LoginAuto", comboLoginAuto.SelectedIndex.ToString());
-            App.WriteConfig("AutoStartUp", chkAutoStart.IsChecked.Value ? "1" : "0");
-            App.WriteConfig("OcrMoney", chkOcrMoney.IsChecked.Value ? "1" : "0");
-            App.WriteConfig("AutoUpdate", chkUpdate.IsChecked.Value ? "1" : "0");
-            App.WriteConfig("ShowFloating", chkFloating.IsChecked.Value ? "1" : "0");
-            App.WriteConfig("PasswordManagerEnabled", chkPasswordManager.IsChecked.Value ? "1" : "0");
-            App.WriteConfig("Hotkey", chkHotkey.IsChecked.Value ? "1" : "0");
+            App.WriteConfig(Const.LoginType, comboLogin.SelectedIndex.ToString());
+            App.WriteConfig(Const.LoginAuto, comboLoginAuto.SelectedIndex.ToString());
+            App.WriteConfig(Const.AutoStartUp, chkAutoStart.IsChecked.Value ? "1" : "0");
+            App.WriteConfig(Const.OcrMoney, chkOcrMoney.IsChecked.Value ? "1" : "0");
+            App.WriteConfig(Const.AutoUpdate, chkUpdate.IsChecked.Value ? "1" : "0");
+            App.WriteConfig(Const.ShowFloating, chkFloating.IsChecked.Value ? "1" : "0");
+            App.WriteConfig(Const.PasswordManagerEnabled, chkPasswordManager.IsChecked.Value ? "1" : "0");
+            App.WriteConfig(Const.Hotkey, chkHotkey.IsChecked.Value ? "1" : "0");
             // The Run key is updated before restarting so both the config flag and the registry
             // reflect the new choice.
             AutoOpen(chkAutoStart.IsChecked.Value);
@@ -247,13 +247,13 @@ namespace SolveLia
         {
             // Overwrites the current server settings with the defaults from ReadConfigDefault,
             // then reloads the form; unlike Save, there is no restart.
-            App.WriteConfig("PosPHost", App.ReadConfigDefault("PosPHost", "0"));
-            App.WriteConfig("PosPPort", App.ReadConfigDefault("PosPPort", "0"));
-            App.WriteConfig("PosPHostBak", App.ReadConfigDefault("PosPHostBak", "0"));
-            App.WriteConfig("PosPPortBak", App.ReadConfigDefault("PosPPortBak", "0"));
-            App.WriteConfig("WebServerIp", App.ReadConfigDefault("WebServerIp", "0"));
-            App.WriteConfig("WebServerPort", App.ReadConfigDefault("WebServerPort", "0"));
-            App.WriteConfig("WebServerUrl", App.ReadConfigDefault("WebServerUrl", "0"));
+            App.WriteConfig(Const.PosPHost, App.ReadConfigDefault(Const.PosPHost, "0"));
+            App.WriteConfig(Const.PosPPort, App.ReadConfigDefault(Const.PosPPort, "0"));
+            App.WriteConfig(Const.PosPHostBak, App.ReadConfigDefault(Const.PosPHostBak, "0"));
+            App.WriteConfig(Const.PosPPortBak, App.ReadConfigDefault(Const.PosPPortBak, "0"));
+            App.WriteConfig(Const.WebServerIp, App.ReadConfigDefault(Const.WebServerIp, "0"));
+            App.WriteConfig(Const.WebServerPort, App.ReadConfigDefault(Const.WebServerPort, "0"));
+            App.WriteConfig(Const.WebServerUrl, App.ReadConfigDefault(Const.WebServerUrl, "0"));
             resetData();
         }
 
@@ -298,7 +298,7 @@ namespace SolveLia
             string newPassAgain = txtPassNewAgain0.Password;
             // The supervisor password is checked locally against config, unlike the login
             // password, which only the server checks.
-            if (oldPass != App.GetPasswordMananger())
+            if (oldPass != App.GetPasswordManager())
             {
                 App.showToast(this, "当前主管密码错误，请重新输入！");
                 txtPass0.Password = "";
@@ -329,27 +329,27 @@ namespace SolveLia
                 return;
             }
             var pass = "13900000000:" + MacUtil.encryptLoginPassword("13900000000", newPass);
-            App.WriteConfig("PasswordManager", pass);
+            App.WriteConfig(Const.PasswordManager, pass);
             App.showToast(this, "主管密码修改成功！");
             App.RestartApplication();
         }
        
         private void ButtonSaveNet_Click(object sender, RoutedEventArgs e)
         {
-            App.WriteConfig("PosPHost", txtIpPosP.Text);
-            App.WriteConfig("PosPPort", txtPortPosP.Text);
-            App.WriteConfig("PosPHostBak", txtIpPosPBak.Text);
-            App.WriteConfig("PosPPortBak", txtPortPosPBak.Text);
-            App.WriteConfig("WebServerIp", txtIpWeb.Text);
-            App.WriteConfig("WebServerPort", txtPortWeb.Text);
-            App.WriteConfig("WebServerUrl", txtUrlWeb.Text);
+            App.WriteConfig(Const.PosPHost, txtIpPosP.Text);
+            App.WriteConfig(Const.PosPPort, txtPortPosP.Text);
+            App.WriteConfig(Const.PosPHostBak, txtIpPosPBak.Text);
+            App.WriteConfig(Const.PosPPortBak, txtPortPosPBak.Text);
+            App.WriteConfig(Const.WebServerIp, txtIpWeb.Text);
+            App.WriteConfig(Const.WebServerPort, txtPortWeb.Text);
+            App.WriteConfig(Const.WebServerUrl, txtUrlWeb.Text);
 
             App.RestartApplication();
         }
 
         private void ShowSkin()
         {
-            string skin = App.ReadConfig("Skin", "default");
+            string skin = App.ReadConfig(Const.Skin, "default");
             skinbrush.Background = System.Windows.Application.Current.FindResource(skin) as System.Windows.Media.Brush;
         }
 
@@ -369,18 +369,18 @@ namespace SolveLia
 
         /// <summary>
         /// Callback for NorvoViaListener. The waiting dialog is closed on every response; any failure
-        /// shows the server's response text, and only success with command 1005 clears LoginRemeber
+        /// shows the server's response text, and only success with TRANS_ID_MODIFY_PASSWORD clears LoginRemeber
         /// and restarts.
         /// </summary>
         public void onNorvoViaResponse(int command, int success, string response)
         {
             App.CloseWaitingDialog();
-            if (success == 0)
+            if (success == PosPCaller.SUCCESS)
             {
-                if (command == 1005)
+                if (command == RemoteCaller.TRANS_ID_MODIFY_PASSWORD)
                 {
                     App.showToast(this, "密码修改成功，请重新登录！");
-                    App.WriteConfig("LoginRemeber", "0");
+                    App.WriteConfig(Const.LoginRemeber, "0");
                     App.RestartApplication();
                 }
             }
@@ -397,9 +397,9 @@ namespace SolveLia
 
         private void ButtonSavePos_Click(object sender, RoutedEventArgs e)
         {
-            App.WriteConfig("PrintBillCount", comboPrintType.SelectedIndex.ToString());
-            App.WriteConfig("PrintImage", comboPrintImage.SelectedIndex.ToString());
-            App.WriteConfig("PrinterName", comboPrinter.SelectedValue as string);
+            App.WriteConfig(Const.PrintBillCount, comboPrintType.SelectedIndex.ToString());
+            App.WriteConfig(Const.PrintImage, comboPrintImage.SelectedIndex.ToString());
+            App.WriteConfig(Const.PrinterName, comboPrinter.SelectedValue as string);
             App.RestartApplication();
         }
 
@@ -433,12 +433,12 @@ namespace SolveLia
                 App.showToast(this, "热键设置冲突，请重新设置！");
                 return;
             }
-            App.WriteConfig("HotKeyTxtMoney", comboTxtMoney.SelectedValue.ToString());
-            App.WriteConfig("HotKeyPayScan", comboPayScan.SelectedValue.ToString());
-            App.WriteConfig("HotKeyMainWindow", comboMainWindow.SelectedValue.ToString());
-            App.WriteConfig("HotKeyBillSearch", comboBillSearch.SelectedValue.ToString());
-            App.WriteConfig("HotKeyBillList", comboBillList.SelectedValue.ToString());
-            App.WriteConfig("HotKeyConfigWindow", comboConfigWindow.SelectedValue.ToString());
+            App.WriteConfig(Const.HotKeyTxtMoney, comboTxtMoney.SelectedValue.ToString());
+            App.WriteConfig(Const.HotKeyPayScan, comboPayScan.SelectedValue.ToString());
+            App.WriteConfig(Const.HotKeyMainWindow, comboMainWindow.SelectedValue.ToString());
+            App.WriteConfig(Const.HotKeyBillSearch, comboBillSearch.SelectedValue.ToString());
+            App.WriteConfig(Const.HotKeyBillList, comboBillList.SelectedValue.ToString());
+            App.WriteConfig(Const.HotKeyConfigWindow, comboConfigWindow.SelectedValue.ToString());
             App.RestartApplication();
         }
 
@@ -507,11 +507,11 @@ namespace SolveLia
                 return;
             }
 
-            App.WriteConfig("ScreenType", comboScreen.SelectedIndex.ToString());
-            App.WriteConfig("ScreenLeft", txtLeft.Text);
-            App.WriteConfig("ScreenTop", txtTop.Text);
-            App.WriteConfig("ScreenWidth", txtWidth.Text);
-            App.WriteConfig("ScreenHeight", txtHeight.Text);
+            App.WriteConfig(Const.ScreenType, comboScreen.SelectedIndex.ToString());
+            App.WriteConfig(Const.ScreenLeft, txtLeft.Text);
+            App.WriteConfig(Const.ScreenTop, txtTop.Text);
+            App.WriteConfig(Const.ScreenWidth, txtWidth.Text);
+            App.WriteConfig(Const.ScreenHeight, txtHeight.Text);
             App.RestartApplication();
         }
 

@@ -1,4 +1,5 @@
 using NorvoVia.Controls;
+using NorvoVia.Sdk.Model;
 using NorvoVia.Sdk.Util;
 using System;
 using System.Drawing;
@@ -37,11 +38,11 @@ namespace SolveLia
 			InitializeComponent();
 			// Int32.Parse throws on a non-numeric value. The defaults describe the screen
 			// rectangle that is captured for OCR.
-			screenType = Int32.Parse(App.ReadConfig("ScreenType", "-1"));
-			moneyTop = Int32.Parse(App.ReadConfig("ScreenTop", "623"));
-			moneyLeft = Int32.Parse(App.ReadConfig("ScreenLeft", "833"));
-			moneyWidth = Int32.Parse(App.ReadConfig("ScreenWidth", "420"));
-			moneyHeight = Int32.Parse(App.ReadConfig("ScreenHeight", "45"));
+			screenType = Int32.Parse(App.ReadConfig(Const.ScreenType, "-1"));
+			moneyTop = Int32.Parse(App.ReadConfig(Const.ScreenTop, "623"));
+			moneyLeft = Int32.Parse(App.ReadConfig(Const.ScreenLeft, "833"));
+			moneyWidth = Int32.Parse(App.ReadConfig(Const.ScreenWidth, "420"));
+			moneyHeight = Int32.Parse(App.ReadConfig(Const.ScreenHeight, "45"));
 
 			txtMoney0.Visibility = System.Windows.Visibility.Visible;
 
@@ -55,13 +56,13 @@ namespace SolveLia
 
 		private void Window_Loaded(object sender, RoutedEventArgs e)
 		{
-			this.Left = Convert.ToDouble(App.ReadConfig("FloatingPositionLeft", "0"));
-			this.Top = Convert.ToDouble(App.ReadConfig("FloatingPositionTop", "0"));
+			this.Left = Convert.ToDouble(App.ReadConfig(Const.FloatingPositionLeft, "0"));
+			this.Top = Convert.ToDouble(App.ReadConfig(Const.FloatingPositionTop, "0"));
 
 			txtMoney0.Text = "";
 			txtMoney0.Focus();
 
-            if (App.ReadConfig("Hotkey", "1") == "1")
+            if (App.ReadConfig(Const.Hotkey, "1") == "1")
             {
                 try
                 {
@@ -140,9 +141,8 @@ namespace SolveLia
 				// DragMove throws unless the left button is down. The exception is swallowed here.
 				this.DragMove();
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
-				ex.ToString();
 			}
 		}
 
@@ -159,7 +159,7 @@ namespace SolveLia
 			{
 				// Set before the control is built, because SearchControl is handed
 				// mNorvoViaCaller.mTransType.
-				App.mNorvoViaCaller.setTransType(29);
+				App.mNorvoViaCaller.setTransType(TransType.PAY_ALL_SEARCH);
 				mPopupWindow = new PopupWindow();
 
 				SearchControl sc = new SearchControl(App.mNorvoViaCaller.mTransType, "统一查询");
@@ -237,7 +237,7 @@ namespace SolveLia
                 }
 
                 // Set before ScanControl is built, because it is handed mNorvoViaCaller.mTransType.
-                App.mNorvoViaCaller.setTransType(26);
+                App.mNorvoViaCaller.setTransType(TransType.PAY_ALL_SCAN);
                 mPopupWindow = new PopupWindow();
                 mPopupWindow.Content = new ScanControl(mPopupWindow, App.mNorvoViaCaller.mTransType, money, showMoney, "统一主扫");
                 mCurrentWindow = WINDOW_SCAN;
@@ -266,7 +266,7 @@ namespace SolveLia
 				t = txtMoney0.GetMoneyCentValue();
 				// OCR runs only when the field holds no amount, OcrMoney is "1" and a screen is
 				// configured. The ScreenType default of -1 keeps it off.
-				if (t == "0" && App.ReadConfig("OcrMoney", App.strDefaultValue) == "1" && screenType >= 0)
+				if (t == "0" && App.ReadConfig(Const.OcrMoney, App.strDefaultValue) == "1" && screenType >= 0)
 				{
 					string ret = "0";
 					try
@@ -276,9 +276,8 @@ namespace SolveLia
 						if (b != null)
 							b.Dispose();
 					}
-					catch (Exception ex)
+					catch (Exception)
 					{
-						ex.ToString();
 					}
 					// The currency symbol is stripped so the field gets digits only. If OCR fails,
 					// ret stays "0" and the amount check shows its toast.
@@ -380,8 +379,8 @@ namespace SolveLia
 					}
 				}
 
-				App.WriteConfig("FloatingPositionLeft", ((int)this.Left).ToString());
-				App.WriteConfig("FloatingPositionTop", ((int)this.Top).ToString());
+				App.WriteConfig(Const.FloatingPositionLeft, ((int)this.Left).ToString());
+				App.WriteConfig(Const.FloatingPositionTop, ((int)this.Top).ToString());
 				this.isMoving = false;
 			}
 		}

@@ -36,10 +36,10 @@ namespace SolveLia
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            if (App.ReadConfig("LoginRemeber", "0") == "1")
+            if (App.ReadConfig(Const.LoginRemeber, "0") == "1")
             {
                 chkRemember.IsChecked = true;
-                string user = App.ReadConfig("LoginUsers", "");
+                string user = App.ReadConfig(Const.LoginUsers, "");
                 // The saved value is "phone:encrypted", written on a successful login. The phone
                 // number is read back as the first 11 characters because login only accepts
                 // exactly 11.
@@ -97,17 +97,17 @@ namespace SolveLia
         public void onNorvoViaResponse(int command, int success, string response)
         {
             App.CloseWaitingDialog();
-            if (success == 0)
+            if (success == PosPCaller.SUCCESS)
             {
                 App.ShowMainWindow();
                 // The remember flag is rewritten on every successful login, so unchecking it stops
                 // the saved LoginUsers value from being loaded next time.
-                App.WriteConfig("LoginRemeber", chkRemember.IsChecked.Value ? "1" : "0");
+                App.WriteConfig(Const.LoginRemeber, chkRemember.IsChecked.Value ? "1" : "0");
                 if (chkRemember.IsChecked.Value)
                 {
                     string user = userName.Text + ":" + MacUtil.encryptLoginPassword(userName.Text, passwordBox.Password);
-                    App.WriteConfig("LoginUsers", user);
-                    App.WriteConfig("LoginAuto", chkAutoLogin.IsChecked.Value ? "1" : "0");
+                    App.WriteConfig(Const.LoginUsers, user);
+                    App.WriteConfig(Const.LoginAuto, chkAutoLogin.IsChecked.Value ? "1" : "0");
                 }
                 this.Close();
             }
@@ -115,10 +115,10 @@ namespace SolveLia
             {
                 // A response containing this text causes the same login to be sent again through
                 // the click handler, which validates the fields again first.
-                if (response.Contains("交易流水已经存在"))
+                if (response.Contains(Const.TraceNoExisted))
                 {
                     btnLogin_Click(null, null);
-                    return; ;
+                    return;
                 }
                 App.showToast(response);
             }
@@ -130,7 +130,7 @@ namespace SolveLia
 
         private void ShowSkin()
         {
-            skinbrush.Background = Application.Current.FindResource(App.ReadConfig("Skin", "default")) as Brush;
+            skinbrush.Background = Application.Current.FindResource(App.ReadConfig(Const.Skin, "default")) as Brush;
         }
 
         private void btnSet_Click(object sender, RoutedEventArgs e)

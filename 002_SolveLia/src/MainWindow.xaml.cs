@@ -46,17 +46,17 @@ namespace SolveLia
             this.tabScanned.Content = new BottomControl((int)BottomMenu.Scanned, this.tabScanned);
 
             this.tabBill.Content = new BillListControl(); // 对账列表内容
-            string strTopSatusBar = PosPCaller.mUser.getShopName() + " ★";
+            string strTopStatusBar = PosPCaller.mUser.getShopName() + " ★";
             // LoginType "0" shows the login name. Any other value shows the terminal id.
-            if (App.ReadConfig("LoginType", "0") == "0")
+            if (App.ReadConfig(Const.LoginType, "0") == "0")
             {
-                strTopSatusBar = "★ 当前用户：" + PosPCaller.mUser.getLogin() + " ★ " + strTopSatusBar;
+                strTopStatusBar = "★ 当前用户：" + PosPCaller.mUser.getLogin() + " ★ " + strTopStatusBar;
             }
             else
             {
-                strTopSatusBar = "★ 终端编号：" + PosPCaller.mUser.getPosId() + " ★ " + strTopSatusBar;
+                strTopStatusBar = "★ 终端编号：" + PosPCaller.mUser.getPosId() + " ★ " + strTopStatusBar;
             }
-            this.lblUser.Content = strTopSatusBar;
+            this.lblUser.Content = strTopStatusBar;
             this.lblVersion.Content = "主程序版本：" + App.mVersion;
             this.lblTitle.Content = "都能收";
             if (App.isVersionLordeto) {
@@ -82,22 +82,22 @@ namespace SolveLia
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            this.Left = Convert.ToDouble(App.ReadConfig("MainPositionLeft", "0"));
-            this.Top = Convert.ToDouble(App.ReadConfig("MainPositionTop", "0"));
+            this.Left = Convert.ToDouble(App.ReadConfig(Const.MainPositionLeft, "0"));
+            this.Top = Convert.ToDouble(App.ReadConfig(Const.MainPositionTop, "0"));
 
             //如果配置工具浮动窗口关闭的话则显示窗口快捷键
-            if (App.ReadConfig("ShowFloating", App.strDefaultValue)=="0" && App.ReadConfig("Hotkey", "1") == "1")
+            if (App.ReadConfig(Const.ShowFloating, App.strDefaultValue)=="0" && App.ReadConfig(Const.Hotkey, "1") == "1")
             {
                 try
                 {
                     System.Windows.Forms.Keys key;
 
                     // If the config text does not parse, key becomes Keys.None.
-                    System.Enum.TryParse<System.Windows.Forms.Keys>(App.ReadConfig("HotKeyMainWindow", "F1"), out key);
+                    System.Enum.TryParse<System.Windows.Forms.Keys>(App.ReadConfig(Const.HotKeyMainWindow, "F1"), out key);
                     HotKey hot = new HotKey(this, HotKey.KeyFlags.MOD_CONTROL, key);
                     hot.OnHotKey += new HotKey.OnHotKeyEventHandler(OnHotKey_ShowMainWindow);
 
-                    string strHotKey = App.ReadConfig("HotKeyConfigWindow", "F6");
+                    string strHotKey = App.ReadConfig(Const.HotKeyConfigWindow, "F6");
                     System.Enum.TryParse<System.Windows.Forms.Keys>(strHotKey, out key);
                     hot = new HotKey(this, HotKey.KeyFlags.MOD_CONTROL, key);
                     hot.OnHotKey += new HotKey.OnHotKeyEventHandler(OnHotKey_ShowConfigWindow);
@@ -108,11 +108,11 @@ namespace SolveLia
                 }
                 
             }
-            if (App.ReadConfig("Hotkey", "1") == "1" )
+            if (App.ReadConfig(Const.Hotkey, "1") == "1" )
             {
                 // The tooltip shows the configured key whenever Hotkey is "1", even if no hotkey
                 // was registered.
-                this.setButton.ToolTip = "配置（Ctrl+" + App.ReadConfig("HotKeyConfigWindow", "F6") + ")";
+                this.setButton.ToolTip = "配置（Ctrl+" + App.ReadConfig(Const.HotKeyConfigWindow, "F6") + ")";
             }
             // Item 4 of the tray menu mirrors main-window visibility, so this index must follow
             // the tray menu order.
@@ -132,18 +132,18 @@ namespace SolveLia
 		}
 
 		#region 皮肤设置
-		private void Button_Click_2(object sender, RoutedEventArgs e)
+		private void btnSkin_Click(object sender, RoutedEventArgs e)
 		{
 			Button btn = (Button)sender;
 			// The button name is both the saved value and the resource key, so each skin button's
 			// name must match a brush resource.
-			App.WriteConfig("Skin", btn.Name);
-			this.skinbrush.Background = App.Current.FindResource(App.ReadConfig("Skin", "default")) as Brush;
+			App.WriteConfig(Const.Skin, btn.Name);
+			this.skinbrush.Background = App.Current.FindResource(App.ReadConfig(Const.Skin, "default")) as Brush;
 		}
 
 		private void ShowSkin()
 		{
-			this.skinbrush.Background = App.Current.FindResource(App.ReadConfig("Skin", "default")) as Brush;
+			this.skinbrush.Background = App.Current.FindResource(App.ReadConfig(Const.Skin, "default")) as Brush;
 		}
 		#endregion 
 
@@ -153,7 +153,7 @@ namespace SolveLia
             for (int i = 0; i < this.tabItemArray.Length; i++)
             {
                 // Only the focused tab is disabled. LostFocus enables it again.
-                this.tabItemArray[i].IsEnabled = oldTabFocus != this.tabItemArray[i] ? true : false;
+                this.tabItemArray[i].IsEnabled = oldTabFocus != this.tabItemArray[i];
             }
 		}
 
@@ -179,7 +179,7 @@ namespace SolveLia
             App.MinimizeMainWindow();
         }
 
-		private void WMButton_Click_1(object sender, RoutedEventArgs e)
+		private void btnClose_Click(object sender, RoutedEventArgs e)
 		{
             #region 隐藏主窗口
             Application.Current.MainWindow.Hide();
@@ -187,7 +187,7 @@ namespace SolveLia
             #endregion
 		}
 
-		private void WMButton_Click_2(object sender, RoutedEventArgs e)
+		private void btnMax_Click(object sender, RoutedEventArgs e)
 		{
 
 			if (this.WindowState != WindowState.Maximized)
@@ -243,8 +243,8 @@ namespace SolveLia
                 double positionLeft = this.Left;
                 double positionTop = this.Top;
                 // Truncated to int, so a Left of 120.6 is saved as 120.
-                App.WriteConfig("MainPositionLeft", ((int)this.Left).ToString());
-                App.WriteConfig("MainPositionTop", ((int)this.Top).ToString());
+                App.WriteConfig(Const.MainPositionLeft, ((int)this.Left).ToString());
+                App.WriteConfig(Const.MainPositionTop, ((int)this.Top).ToString());
                 this.isMoving = false;
             }
         }
@@ -260,9 +260,8 @@ namespace SolveLia
                 this.isMoving = true;
                 this.DragMove();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                ex.ToString();
             }
 
         }

@@ -19,7 +19,7 @@ namespace SolveLia
         public MemberDetailsWindow()
         {
             InitializeComponent();
-            isPasswordManagerEnabled = App.ReadConfig("PasswordManagerEnabled", "1") == "1";
+            isPasswordManagerEnabled = App.ReadConfig(Const.PasswordManagerEnabled, "1") == "1";
             ShowSkin();
         }
 
@@ -35,7 +35,7 @@ namespace SolveLia
         public MemberDetailsWindow(TransType t,Transaction trans):this()
         {
             
-            btnReturn.Content = "关 闭 (_G)";
+            btnReturn.Content = Const.ButtonClose;
             mTrans = trans;
             mTransType = t;
             isForCancel = false;
@@ -53,7 +53,7 @@ namespace SolveLia
         public MemberDetailsWindow(string rowId,bool forCancel):this()
         {
             App.mNorvoViaCaller.getTransAndCouponInfo(this, rowId);
-            btnCancel.Content = "撤 销 (_C)";
+            btnCancel.Content = Const.ButtonCancel;
             isForCancel = forCancel;
         }
 
@@ -65,7 +65,7 @@ namespace SolveLia
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             App.SetFormPosition(this);
-            pannelCancel.Visibility = isForCancel ? Visibility.Visible : Visibility.Collapsed;
+            panelCancel.Visibility = isForCancel ? Visibility.Visible : Visibility.Collapsed;
             btnReturn.Visibility = !isForCancel ? Visibility.Visible : Visibility.Collapsed;
             btnPrint.Visibility = App.mPrinter == null || isForCancel ? Visibility.Collapsed : Visibility.Visible;
             panelPassword.Visibility = (isForCancel && isPasswordManagerEnabled) ? Visibility.Visible : Visibility.Hidden;
@@ -94,7 +94,7 @@ namespace SolveLia
             {
                 return;
             }
-            if (isPasswordManagerEnabled && txtPass.Password != App.GetPasswordMananger())
+            if (isPasswordManagerEnabled && txtPass.Password != App.GetPasswordManager())
             {
                 App.showToast("请先输入正确的主管密码！");
                 return ;
@@ -121,7 +121,7 @@ namespace SolveLia
             {
                 bill = mTrans.getPayBill();
             }
-            App.mNorvoViaCaller.setTransType(3);
+            App.mNorvoViaCaller.setTransType(TransType.PAY_ALL_CANCEL);
             App.ShowWaitingDialog(gridBusy, busyCtrl, "撤销中....");
             App.mNorvoViaCaller.cancelDeal(this, transAmount, traceNo, referNo, strTransCode, bill, cardNo, couponNo);
         }
@@ -147,7 +147,7 @@ namespace SolveLia
                 }
                 if (!string.IsNullOrEmpty(mTrans.getOrigRefNo()))
                 {
-                    pannelOrig.Visibility = Visibility.Visible;
+                    panelOrig.Visibility = Visibility.Visible;
                     lblOrigRefer.Content = mTrans.getOrigRefNo();
                     lblOrigTrace.Content = mTrans.getOrigTraceNumber();
                     lblOrigDate.Content = mTrans.getOrigDate();
@@ -168,34 +168,34 @@ namespace SolveLia
                 // together, only when the coupon amount is positive.
                 if (mTrans.getRefundAmount() > 0)
                 {
-                    pannelRefundAmount.Visibility = Visibility.Visible;
+                    panelRefundAmount.Visibility = Visibility.Visible;
                     lblRefundAmount.Content = mTrans.getTransMoneyString(mTrans.getRefundAmount());
                 }
                 if (mTrans.getCouponAmount() > 0)
                 {
-                    pannelDiscount.Visibility = Visibility.Visible;
-                    pannelRealAmount.Visibility = Visibility.Visible;
+                    panelDiscount.Visibility = Visibility.Visible;
+                    panelRealAmount.Visibility = Visibility.Visible;
                     lblDiscount.Content = mTrans.getTransMoneyString(mTrans.getCouponAmount());
                     lblRealAmount.Content = mTrans.getTransMoneyString(mTrans.getRealAmount());
                 }
                 if (!string.IsNullOrEmpty(mTrans.getPayBill()))
                 {
-                    pannelBill.Visibility = Visibility.Visible;
+                    panelBill.Visibility = Visibility.Visible;
                     lblBill.Content = mTrans.getPayBill();
                 }
                 if (!string.IsNullOrEmpty(mTrans.getCouponNo()))
                 {
-                    pannelCouponNo.Visibility = Visibility.Visible;
+                    panelCouponNo.Visibility = Visibility.Visible;
                     lblCouponNo.Content = mTrans.getCouponNo();
                 }
                 if (!string.IsNullOrEmpty(mTrans.getCouponName()))
                 {
-                    pannelCouponName.Visibility = Visibility.Visible;
+                    panelCouponName.Visibility = Visibility.Visible;
                     lblCouponName.Content = mTrans.getCouponName();
                 }
                 if (!string.IsNullOrEmpty(mTrans.getCardNo()))
                 {
-                    pannelCard.Visibility = Visibility.Visible;
+                    panelCard.Visibility = Visibility.Visible;
                     lblCard.Content = mTrans.getCardNo();
                 }
                 lblRemark.Content = mTrans.getTransRemark();
@@ -204,23 +204,23 @@ namespace SolveLia
         }
 
         /// <summary>
-        /// Command 100010 takes the void path; any other successful reply is parsed as the JSON
+        /// TRANS_ID_CANCEL_DEAL takes the void path; any other successful reply is parsed as the JSON
         /// transaction record. The waiting dialog is closed whatever the outcome.
         /// </summary>
         public void onNorvoViaResponse(int command, int success, String response)
         {
 
             App.CloseWaitingDialog();
-            if (success == 0)
+            if (success == PosPCaller.SUCCESS)
             {
-                if (command == 100010)
+                if (command == PosPCaller.TRANS_ID_CANCEL_DEAL)
                 { //撤销
                     List<Tlv> tlvs = TlvUtil.getTlvList(response);
                     // The void record is built from the reply's TLVs under type id 3, the same id
                     // set before cancelDeal. It is then tied to the original by name, trace,
                     // reference, code, bill and a "date time" string, so the printed void slip
                     // carries the original's details.
-                    Transaction cancelTrans = Transaction.getBaseTransaction(PosPCaller.getTransTypeById(3), tlvs);
+                    Transaction cancelTrans = Transaction.getBaseTransaction(PosPCaller.getTransTypeById(TransType.PAY_ALL_CANCEL), tlvs);
                     cancelTrans.setTransReal(mTrans.getTransName());
                     cancelTrans.setOrigTraceNumber(mTrans.getTraceNo());
                     cancelTrans.setOrigRefNo(mTrans.getReferNo());

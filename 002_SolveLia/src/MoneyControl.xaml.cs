@@ -36,13 +36,13 @@ namespace SolveLia
             txtMoney0.Visibility = Visibility.Visible;
             // The default of -1 turns screen text recognition off, because Window_Loaded needs
             // screenType >= 0. A non-numeric config value makes int.Parse throw here.
-            screenType = int.Parse(App.ReadConfig("ScreenType", "-1"));
+            screenType = int.Parse(App.ReadConfig(Const.ScreenType, "-1"));
             // The defaults give the screen region, in pixels, that is captured and read for the
             // amount.
-            moneyTop = int.Parse(App.ReadConfig("ScreenTop", "623"));
-            moneyLeft = int.Parse(App.ReadConfig("ScreenLeft", "833"));
-            moneyWidth = int.Parse(App.ReadConfig("ScreenWidth", "420"));
-            moneyHeight = int.Parse(App.ReadConfig("ScreenHeight", "45"));
+            moneyTop = int.Parse(App.ReadConfig(Const.ScreenTop, "623"));
+            moneyLeft = int.Parse(App.ReadConfig(Const.ScreenLeft, "833"));
+            moneyWidth = int.Parse(App.ReadConfig(Const.ScreenWidth, "420"));
+            moneyHeight = int.Parse(App.ReadConfig(Const.ScreenHeight, "45"));
         }
 
         /// <summary>
@@ -57,7 +57,7 @@ namespace SolveLia
             // This also runs when btnScan_Click calls it directly with null arguments after
             // opening a payment popup. The amount is then cleared and the screen read again for
             // the next sale.
-            if (this.IsVisible && App.ReadConfig("OcrMoney", App.strDefaultValue) == "1" && screenType >= 0)
+            if (this.IsVisible && App.ReadConfig(Const.OcrMoney, App.strDefaultValue) == "1" && screenType >= 0)
             {
                 System.Drawing.Bitmap moneyBitmap = ImageUtil.CopyScreen(screenType, moneyLeft, moneyTop, moneyWidth, moneyHeight);
                 string ocrMoney = FloatingWindow.StringOcr(moneyBitmap);
@@ -100,30 +100,30 @@ namespace SolveLia
             // neither list leaves the popup without content.
             switch (mTransType.mIntId)
             {
-                case 6:
-                case 7:
-                case 8:
-                case 9:
-                case 11:
-                case 12:
-                case 13:
-                case 14:
-                case 17:
-                case 19:
-                case 20:
-                case 21:
-                case 26:
-                case 28:
-                case 35:
+                case TransType.PAY_WEIXIN_SCAN:
+                case TransType.PAY_WEIXIN_RETURN:
+                case TransType.PAY_BAIDU_SCAN:
+                case TransType.PAY_BAIDU_RETURN:
+                case TransType.PAY_JINGDONG_SCAN:
+                case TransType.PAY_JINGDONG_RETURN:
+                case TransType.PAY_ALI_SCAN:
+                case TransType.PAY_ALI_RETURN:
+                case TransType.PAY_DIANPING_SCAN:
+                case TransType.PAY_DIANPING_RETURN:
+                case TransType.PAY_TELECOM_SCAN:
+                case TransType.PAY_TELECOM_RETURN:
+                case TransType.PAY_ALL_SCAN:
+                case TransType.PAY_ALL_RETURN:
+                case TransType.PAY_QQ_SCAN:
                     pop.Content = new ScanControl(pop, mTransType, txtMoneyCentValue, txtMoneyFormattedValue, lblTitle.Content as string);
                     break;
-                case 5:
-                case 10:
-                case 18:
-                case 24:
-                case 25:
-                case 27:
-                case 34:
+                case TransType.PAY_WEIXIN_BILL:
+                case TransType.PAY_JINGDONG_BILL:
+                case TransType.PAY_DIANPING_BILL:
+                case TransType.PAY_ALI_BILL:
+                case TransType.PAY_BAIDU_BILL:
+                case TransType.PAY_ALL_BILL:
+                case TransType.PAY_TELECOM_BILL:
                     pop.Content = new QrControl(pop, mTransType, txtMoneyCentValue, txtMoneyFormattedValue, lblTitle.Content as string);
                     break;
             }

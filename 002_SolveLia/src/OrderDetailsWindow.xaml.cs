@@ -90,8 +90,8 @@ namespace SolveLia
             {
                 App.mSettleStartTime = settle.endTime;
                 App.mSettleSerial++;
-                App.WriteConfig("SetleSerial", App.mSettleSerial.ToString());
-                App.WriteConfig("SetleStart", App.mSettleStartTime);
+                App.WriteConfig(Const.SetleSerial, App.mSettleSerial.ToString());
+                App.WriteConfig(Const.SetleStart, App.mSettleStartTime);
                 using (FileStream fs = new FileStream(SettleListControl.settleFileName, FileMode.Append))
                 {
                     using (StreamWriter sw = new StreamWriter(fs))
@@ -114,7 +114,7 @@ namespace SolveLia
         {
 
             App.CloseWaitingDialog();
-            if (success == 0)
+            if (success == PosPCaller.SUCCESS)
             {
                 try
                 {
@@ -147,9 +147,8 @@ namespace SolveLia
                     lblTotal.Content = settle.total;
 
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    ex.ToString();
                 }
             }
             else

@@ -66,7 +66,7 @@ namespace SolveLia
         {
             App.CloseWaitingDialog();
             btnSearch.IsEnabled = true;
-            if (success == 0)//调用成功
+            if (success == PosPCaller.SUCCESS)//调用成功
             {
                 List<Tlv> result = TlvUtil.getTlvList(response);
                 if (searchCount == 0)

@@ -45,7 +45,7 @@ namespace SolveLia
             mTransType = t;
             if (mTransType.mIntId == 28)
             {
-                btnPay.Content = "退 货 (_T)";
+                btnPay.Content = Const.ButtonRefund;
             }
             string showAmount = amount;
             // Converts cents to a decimal display: "5" becomes "0.05", "42" becomes "0.42", and
@@ -97,7 +97,7 @@ namespace SolveLia
             // The button caption doubles as state. After the first submission it reads this text,
             // and further clicks send a query instead of a second payment. Changing the caption
             // text changes this check.
-            if (btnPay.Content as string == "查 询 (_C)")
+            if (btnPay.Content as string == Const.ButtonSearch)
             {
                 timer_Tick(null, null);
                 return;
@@ -105,7 +105,7 @@ namespace SolveLia
             // Resetting to 0 makes the next response be handled as the payment reply, not as a
             // query result.
             searchCount = 0;
-            btnPay.Content = "查 询 (_C)";
+            btnPay.Content = Const.ButtonSearch;
             App.ShowWaitingDialog(gridBusy, busyCtrl, "正在支付....");
             txtData.IsEnabled = false;
             btnPay.IsEnabled = false;
@@ -138,7 +138,7 @@ namespace SolveLia
             txtData.IsEnabled = true;
             btnPay.IsEnabled = true;
             btnMoney.IsEnabled = true;
-            if (success == 0)//调用成功
+            if (success == PosPCaller.SUCCESS)//调用成功
             {
                 List<Tlv> result = TlvUtil.getTlvList(response);
                 if (searchCount == 0)
@@ -176,7 +176,7 @@ namespace SolveLia
                             if (searchCount > 4)
                             {
                                 lblStatus.Content = "请在用户支付后进行查询确认！";
-                                btnPay.Content = "查 询 (_C)";
+                                btnPay.Content = Const.ButtonSearch;
                                 btnPay.IsEnabled = true;
                                 timer.Stop();
                             }

@@ -98,8 +98,8 @@ namespace SolveLia
                 // period.
                 App.mSettleStartTime = settle.endTime;
                 App.mSettleSerial += 1;
-                App.WriteConfig("SetleSerial", App.mSettleSerial.ToString());
-                App.WriteConfig("SetleStart", App.mSettleStartTime);
+                App.WriteConfig(Const.SetleSerial, App.mSettleSerial.ToString());
+                App.WriteConfig(Const.SetleStart, App.mSettleStartTime);
                 using (FileStream fs = new FileStream(SettleListControl.settleFileName, FileMode.Append))
                 using (StreamWriter sw = new StreamWriter(fs))
                 {
@@ -116,7 +116,7 @@ namespace SolveLia
         public void onNorvoViaResponse(int command, Int32 success, String response)
         {
             App.CloseWaitingDialog();
-            if (success == 0)
+            if (success == PosPCaller.SUCCESS)
             {
                 try
                 {
