@@ -14,16 +14,16 @@ case "$1" in
   start)
     # the client (on an Xvfb display where there is none) with settings that point it at the
     # stand-in, then the stand-in on ports 18001 (PosP) and 18002 (web) in the foreground
-    cp -n stubs/PlatformStandIn/FenraDex.User.config 003_FenraDex/bin/Debug/net48/User.config
+    cp -n stubs/PlatformStandIn/FenraDex.User.config FenraDex/bin/Debug/net48/User.config
     if [ -z "$DISPLAY" ]; then
       [ -e /tmp/.X99-lock ] || Xvfb :99 -screen 0 1024x768x24 &
       export DISPLAY=:99
     fi
     if (exec 3<>/dev/tcp/127.0.0.1/18002) 2>/dev/null; then
       # the stand-in runs already: only the client, as a second start on Windows would show it
-      exec mono 003_FenraDex/bin/Debug/net48/FenraDex.exe
+      exec mono FenraDex/bin/Debug/net48/FenraDex.exe
     fi
-    mono 003_FenraDex/bin/Debug/net48/FenraDex.exe &
+    mono FenraDex/bin/Debug/net48/FenraDex.exe &
     exec mono stubs/PlatformStandIn/bin/Debug/net48/PlatformStandIn.exe 18001 18002 api
     ;;
 esac
