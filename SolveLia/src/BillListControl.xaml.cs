@@ -91,7 +91,7 @@ namespace SolveLia
             App.ShowWaitingDialog(gridBusy, busyCtrl, "查询中....");
             // User types 1 and 9, and the cancel variant, query by point and POS id joined with
             // ";". All other users query by the branch uuid.
-            if (PosPCaller.mUser.getUserType() == 1 || PosPCaller.mUser.getUserType() == 9 || isForCancel)
+            if (PosPCaller.mUser.getUserType() == User.USER_TYPE_OPERATOR || PosPCaller.mUser.getUserType() == User.USER_TYPE_POS || isForCancel)
             {
                 App.mNorvoViaCaller.getRealTimeTransAndCouponList(this, "3",
                         PosPCaller.mUser.getPointId() + ";" + PosPCaller.mUser.getPosId(), start, end, currentPage, RECORD_COUNT_PER_PAGE);

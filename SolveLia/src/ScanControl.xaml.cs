@@ -43,7 +43,7 @@ namespace SolveLia
             // amount is the cent string from MoneyControl.
             mStrAmount = amount;
             mTransType = t;
-            if (mTransType.mIntId == 28)
+            if (mTransType.mIntId == TransType.PAY_ALL_RETURN)
             {
                 btnPay.Content = Const.ButtonRefund;
             }
@@ -110,7 +110,7 @@ namespace SolveLia
             txtData.IsEnabled = false;
             btnPay.IsEnabled = false;
             // Id 28 sends a return through payReturn; every other id sends payScan.
-            if (mTransType.mIntId == 28)
+            if (mTransType.mIntId == TransType.PAY_ALL_RETURN)
             {
                 App.mNorvoViaCaller.payReturn(this, mTransType.mIntId, mTransType.mIntTransCode, mStrCard, mStrAmount);
             }
@@ -152,7 +152,7 @@ namespace SolveLia
                         mTransaction.setPayBill(mStrBill);
                     }
                     // A return shows its result straight from the first reply, with no polling.
-                    if (mTransType.mIntId == 28)
+                    if (mTransType.mIntId == TransType.PAY_ALL_RETURN)
                     {
                         App.ShowResultWindow(success, response, mTransaction, parentWindow);
                         return;

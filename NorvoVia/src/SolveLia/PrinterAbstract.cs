@@ -242,7 +242,7 @@ namespace SolveLia
             if (mBoolPrintBill)
             {
                 // With two copies, the customer copy prints first and the merchant copy follows.
-                if (printBillCount == 2)
+                if (printBillCount == PRINT_TWO)
                 {
                     printBill(true, mBoolReprint);
                 }
