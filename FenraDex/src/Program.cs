@@ -97,7 +97,7 @@ namespace FenraDex
     {
       try
       {
-        // In this variant the shared default becomes "0", so MoneyInput and ShowFloating are off
+        // In this variant the shared default becomes "0", so MoneyInput is off
         // unless configured.
         if (Program.isVersionLordeto)
         {
