@@ -177,7 +177,7 @@ namespace SolveLia
                     // The type label appends getTransReal, which holds the voided transaction's
                     // name on a void receipt.
                     lblType.Content = mTransType.mStrName + mTrans.getTransReal();
-                    imgType.Source = new BitmapImage(new Uri("pack://application:,,,/Skin/Icon/" + mTransType.mStrIcon, UriKind.RelativeOrAbsolute));
+                    imgType.Source = new BitmapImage(new Uri(App.iconPath + mTransType.mStrIcon, UriKind.RelativeOrAbsolute));
                 }
                 else
                 {

@@ -139,7 +139,7 @@ namespace SolveLia
                 if (mTransType != null)
                 {
                     lblType.Content = mTransType.mStrName + mTrans.getTransReal();
-                    imgType.Source = new BitmapImage(new Uri("pack://application:,,,/Skin/Icon/" + mTransType.mStrIcon, UriKind.RelativeOrAbsolute));
+                    imgType.Source = new BitmapImage(new Uri(App.iconPath + mTransType.mStrIcon, UriKind.RelativeOrAbsolute));
                 }
                 else
                 {

@@ -75,7 +75,7 @@ namespace SolveLia
         {
             mTransType = t;
             lblTitle.Content = title + t.mStrName;
-            imgTitle.Source = new BitmapImage(new Uri("pack://application:,,,/Skin/Icon/" + mTransType.mStrIcon, UriKind.RelativeOrAbsolute));
+            imgTitle.Source = new BitmapImage(new Uri(App.iconPath + mTransType.mStrIcon, UriKind.RelativeOrAbsolute));
             lblTip.Content = t.mStrMoneyTip;
         }
 

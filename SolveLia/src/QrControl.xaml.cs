@@ -40,7 +40,7 @@ namespace SolveLia
             mTransType = t;
             lblMoney.Content = formattedAmount;
             lblTitle.Content = title;
-            imgTitle.Source = new BitmapImage(new Uri("pack://application:,,,/Skin/Icon/" + t.mStrIcon, UriKind.RelativeOrAbsolute));
+            imgTitle.Source = new BitmapImage(new Uri(App.iconPath + t.mStrIcon, UriKind.RelativeOrAbsolute));
             // A searchCount of 0 marks the next response as the payBill reply. timer_Tick raises
             // it before each query, so every later response is handled as a query result.
             searchCount = 0;
@@ -84,7 +84,7 @@ namespace SolveLia
                     mTransaction.setTransFlag(4);
 
                     //根据返回结果生成二维码
-                    BitmapImage bitmap = new BitmapImage(new Uri("pack://application:,,,/Skin/Icon/" + mTransType.mStrIcon, UriKind.RelativeOrAbsolute));
+                    BitmapImage bitmap = new BitmapImage(new Uri(App.iconPath + mTransType.mStrIcon, UriKind.RelativeOrAbsolute));
                     // The image is generated at 640 pixels and shown in a 320-pixel Image.
                     BitmapSource codeImage = ImageUtilWpf.CreateQRCodeBitmapWithPortrait(bitmap, strCodeUrl, 640);
                     imgQr.Source = codeImage;

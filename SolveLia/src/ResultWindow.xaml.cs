@@ -29,7 +29,7 @@ namespace SolveLia
             if (t != null)
             {
                 this.lblType.Content = t.mStrName;
-                this.imgType.Source = new BitmapImage(new Uri("pack://application:,,,/Skin/Icon/" + t.mStrIcon, UriKind.RelativeOrAbsolute));
+                this.imgType.Source = new BitmapImage(new Uri(App.iconPath + t.mStrIcon, UriKind.RelativeOrAbsolute));
             }
            
             lblInfo.Text = info;

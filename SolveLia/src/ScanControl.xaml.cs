@@ -64,8 +64,8 @@ namespace SolveLia
             }
             txtMoney0.Text = showAmount;
             lblTitle.Content = title;
-            imgTitle.Source = new BitmapImage(new Uri("pack://application:,,,/Skin/Icon/" + t.mStrIcon, UriKind.RelativeOrAbsolute));
-            imgTip.Source = new BitmapImage(new Uri("pack://application:,,,/Skin/Icon/" + t.mStrInputIcon, UriKind.RelativeOrAbsolute));
+            imgTitle.Source = new BitmapImage(new Uri(App.iconPath + t.mStrIcon, UriKind.RelativeOrAbsolute));
+            imgTip.Source = new BitmapImage(new Uri(App.iconPath + t.mStrInputIcon, UriKind.RelativeOrAbsolute));
             lblTip.Content = t.mStrInputTip;
         }
 
@@ -109,7 +109,7 @@ namespace SolveLia
             App.ShowWaitingDialog(gridBusy, busyCtrl, "正在支付....");
             txtData.IsEnabled = false;
             btnPay.IsEnabled = false;
-            // Id 28 sends a return through payReturn; every other id sends payScan.
+            // PAY_ALL_RETURN sends a return through payReturn; every other type sends payScan.
             if (mTransType.mIntId == TransType.PAY_ALL_RETURN)
             {
                 App.mNorvoViaCaller.payReturn(this, mTransType.mIntId, mTransType.mIntTransCode, mStrCard, mStrAmount);

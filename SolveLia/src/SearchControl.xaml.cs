@@ -27,8 +27,8 @@ namespace SolveLia
         {
             mTransType = t;
             lblTitle.Content = title;
-            imgTitle.Source = new BitmapImage(new Uri("pack://application:,,,/Skin/Icon/" + t.mStrIcon, UriKind.RelativeOrAbsolute));
-            imgTip.Source = new BitmapImage(new Uri("pack://application:,,,/Skin/Icon/" + t.mStrInputIcon, UriKind.RelativeOrAbsolute));
+            imgTitle.Source = new BitmapImage(new Uri(App.iconPath + t.mStrIcon, UriKind.RelativeOrAbsolute));
+            imgTip.Source = new BitmapImage(new Uri(App.iconPath + t.mStrInputIcon, UriKind.RelativeOrAbsolute));
             lblTip.Content = t.mStrInputTip;
         }
 
