@@ -91,9 +91,9 @@ namespace SolveLia
                     mTransaction.resetRealAmount(Convert.ToInt64(TlvUtil.getTlv(tlvs, (int)Tlv.tlv_tag.TLV_TAG_AMT).getValue()));
                 }          
 
-                // A USERID tag of "Z1" turns a successful query into the waiting-for-payment
+                // A result code of "Z1" turns a successful query into the waiting-for-payment
                 // notice, and the parsed transaction is not shown.
-                if (TlvUtil.getTlv(tlvs,(int)Tlv.tlv_tag.TLV_TAG_USERID) != null && TlvUtil.getTlv(tlvs, (int)Tlv.tlv_tag.TLV_TAG_USERID).getValue() == "Z1")
+                if (TlvUtil.getTlv(tlvs,(int)Tlv.tlv_tag.TLV_TAG_RESULT_CODE) != null && TlvUtil.getTlv(tlvs, (int)Tlv.tlv_tag.TLV_TAG_RESULT_CODE).getValue() == "Z1")
                 {                    
                     App.ShowResultWindow((int)ErrCode.NORVOVIA_QUERY_WAITPAY, "等待支付中......", null, null);
                 }

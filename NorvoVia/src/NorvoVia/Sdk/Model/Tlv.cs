@@ -67,7 +67,7 @@ namespace NorvoVia.Sdk.Model
         // 客户端按名称读取的tag
         public enum tlv_tag
         {
-            TLV_TAG_USERID = 25,
+            TLV_TAG_RESULT_CODE = 25,
             TLV_TAG_TRANSID = 35,
             TLV_TAG_AMT = 39
         }
