@@ -291,7 +291,7 @@ namespace SolveLia
             App.mNorvoViaCaller.modifyPassword(this, PosPCaller.mUser.getUserName(), oldPass, newPass);
         }
 
-        private void ButtonSavePass0_Click(object sender, RoutedEventArgs e)
+        private void ButtonSavePasswordManager_Click(object sender, RoutedEventArgs e)
         {
             string oldPass = txtPass0.Password;
             string newPass = txtPassNew0.Password;
