@@ -43,7 +43,7 @@ namespace SolveLia
             settle = s;
             if (isNew)
             {
-                settle = new Settle(){serial=App.mSettleSerial.ToString(),startTime=App.mSettleStartTime,endTime=DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),total="0.00"};
+                settle = new Settle(){serial=App.mSettleSerial.ToString(),startTime=App.mSettleStartTime,endTime=DateTime.Now.ToString(App.formatDateTime),total="0.00"};
                 btnReprint.Content = App.mStringGaZhang + " (_J)";
             }
             lblEndTime.Content = settle.endTime;
@@ -62,8 +62,8 @@ namespace SolveLia
             lblType.Content = App.mStringGaZhang;
             App.ShowWaitingDialog(gridBusy, busyCtrl, "查询中....");
             DateTime dt = DateTime.Parse(settle.startTime);
-            string startTime = dt.ToString("yyyyMMddHHmmss");
-            string endTime = DateTime.Parse(settle.endTime).ToString("yyyyMMddHHmmss");
+            string startTime = dt.ToString(App.formatDateTimeShort);
+            string endTime = DateTime.Parse(settle.endTime).ToString(App.formatDateTimeShort);
             App.mNorvoViaCaller.getRealTimeTransSum(this, "3", PosPCaller.mUser.getPointId() + ";" + PosPCaller.mUser.getPosId(), startTime, endTime);
         }
         private void ShowSkin()

@@ -46,7 +46,7 @@ namespace SolveLia
                 {
                     serial = (App.mSettleSerial).ToString(),
                     startTime = App.mSettleStartTime,
-                    endTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
+                    endTime = DateTime.Now.ToString(App.formatDateTime),
                     total = "0.00"
                 };
                 btnReprint.Content = App.mStringGaZhang + " (_J)";
@@ -69,8 +69,8 @@ namespace SolveLia
                 // The service takes times as yyyyMMddHHmmss, while settle stores them with
                 // separators.
                 DateTime start = DateTime.Parse(settle.startTime);
-                startTime = start.ToString("yyyyMMddHHmmss");
-                endTime = DateTime.Parse(settle.endTime).ToString("yyyyMMddHHmmss");
+                startTime = start.ToString(App.formatDateTimeShort);
+                endTime = DateTime.Parse(settle.endTime).ToString(App.formatDateTimeShort);
             }
             App.mNorvoViaCaller.getRealTimeTransSum(this, "3", PosPCaller.mUser.getPointId() + ";" + PosPCaller.mUser.getPosId(), startTime, endTime);
         }
